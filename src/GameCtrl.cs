@@ -286,10 +286,9 @@ public class GameCtrl : SceneCtrl
             }
             return bo_easygroup;
         }
-        // Any assignment turns easy groups back on; the value passed in is ignored.
         set
         {
-            bo_easygroup = true;
+            bo_easygroup = value;
         }
     }
 

@@ -163,6 +163,8 @@ public class SuccessCtrl : SceneCtrl
 		AudioManager.Play(6, false);
 		LORMEMEX.Event("OK");
 		SceneManager.instance.CloseScene(SceneManager.SceneName.Success);
+		if(CommentCtrl.Bo_Show)
+			SceneManager.instance.OpenScene(SceneManager.SceneName.Comment);
 		if(!DailyChallengeCtrl.Bo_Daily)
 		{
 			GameCtrl.instance.DealCards(GameCtrl.GameTypeID, -1);

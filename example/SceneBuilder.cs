@@ -261,7 +261,10 @@ public static class SceneBuilder
         var shop = S<ShopCtrl>(SceneManager.SceneName.Shop);
         shop.TogglePages = new GameObject[4];
         for (int i = 0; i < 4; i++)
+        {
             shop.TogglePages[i] = Obj("Page" + i, shop.transform);
+            shop.TogglePages[i].SetActive(false);
+        }
         shop.PropAd = new[] { Obj("PropAd0", shop.TogglePages[2].transform), Obj("PropAd1", shop.TogglePages[2].transform) };
         shop.PropGo = new[] { Obj("PropGo0", shop.TogglePages[2].transform), Obj("PropGo1", shop.TogglePages[2].transform) };
         shop.Package1Obj = Obj("Package1Obj", shop.TogglePages[0].transform);

@@ -67,7 +67,7 @@ public class SuccessCtrl : SceneCtrl
 			case 2: DailyChallengeCtrl.Medal2 = true; break;
 			case 3: DailyChallengeCtrl.Medal3 = true; break;
 			}
-			LORMEMEX.FinishLevel("Level_Daily_challenge" + DailyChallengeCtrl.Bo_Daily);
+			LORMEMEX.FinishLevel("Level_Daily_challenge" + DailyChallengeCtrl.ChallengeID);
 			LORMEMEX.Event("finish_Daily_challenge" + DailyChallengeCtrl.ChallengeID);
 			// Medals are counted per calendar day; MedalTotalCount grows only when that day
 			// reaches 3.

@@ -170,8 +170,9 @@ public class Theme : MonoBehaviour
                 else
                 {
                     BuyThemeTipCtrl.CallBack = UnLock;
+                    BuyThemeTipCtrl.Price = 200;
                     // Unowned themes need 200 gold to open the buy dialog; else the gold prompt
-                    // opens. Price is not set here, so the dialog keeps whatever was last set.
+                    // opens.
                     if (ChampionshipCtrl.Gold >= 200)
                     {
                         SceneManager.instance.OpenScene(SceneManager.SceneName.BuyThemeTip);

@@ -90,7 +90,6 @@ public static class SceneBuilder
         Manager = Obj("GameManager", root, 0, 0, typeof(GameManager)).GetComponent<GameManager>();
         var sceneManager = Obj("SceneManager", root, 0, 0, typeof(SceneManager)).GetComponent<SceneManager>();
         Obj("LanguageManager", root, 0, 0, typeof(LanguageManager));
-        Obj("GameAddSet", root, 0, 0, typeof(GameAddSet));
         Obj("AudioManager", root, 0, 0, typeof(AudioManager));
 
         var canvas = Obj("Canvas", root);
@@ -116,6 +115,7 @@ public static class SceneBuilder
 
         BuildGame((GameCtrl)scenes[0], prefabs.transform);
         BuildScreens(scenes);
+        Obj("GameAddSet", root, 0, 0, typeof(GameAddSet));
 
         var top = Obj("TopCanvas", root);
         top.transform.localScale = Vector3.one * 0.01f;

@@ -421,7 +421,7 @@ public class ShopCtrl : SceneCtrl
         Shop1Chance = MaxShop1Chance - PlayerPrefs.GetInt("Count_GAME_item");
         ShowChanceText[0].text = "X" + Shop1Chance.ToString();
         Arrow.SetActive(Shop1Chance != 0);
-        // Page selection waits a frame so the toggles are ready before the gold page is turned on.
+        // Page selection waits a frame so the toggles are ready before the target page is turned on.
         StartCoroutine(IE_OneFrame());
         CheckDailyReward();
         CheckPackage();
@@ -449,12 +449,11 @@ public class ShopCtrl : SceneCtrl
         }
     }
     /// <summary>
-    /// 等待一帧后选中金币页
+    /// 等待一帧后选中目标页
     /// </summary>
     public IEnumerator IE_OneFrame()
     {
         yield return new WaitForEndOfFrame();
-        TargetPage = 1;
         BtnsImg[TargetPage].GetComponent<Toggle>().isOn = true;
     }
     void OnDisable()

@@ -20,9 +20,9 @@ public class Theme : MonoBehaviour
         }
         set
         {
-            // Owning a background also records an "OwnTheme" key and a one-time analytics event,
-            // only the first time.
-            if (value && Type == ThemeCtrl.Type.bg&&!PlayerPrefs.HasKey("OwnTheme" + ID))
+            // Owning a theme or a background also records an "OwnTheme" key and a one-time analytics
+            // event, only the first time.
+            if (value && (Type == ThemeCtrl.Type.bg || Type == ThemeCtrl.Type.theme) && !PlayerPrefs.HasKey("OwnTheme" + ID))
             {
                 LORMEMEX.Event("theme"+ID);
                 PlayerPrefs.SetInt("OwnTheme" + ID, 0);

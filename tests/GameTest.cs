@@ -23,6 +23,7 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("SOLITAIRE_PREFS", prefs);
         foreach (var name in new[] { "TJ_CHANNEL", "TJ_TAGS", "TJ_AD_OPEN" })
             Environment.SetEnvironmentVariable(name, null);
+        TJSDK.StandIn.Reset();
     }
 
     // Starts the game; a test may first fill PlayerPrefs or turn SDK settings on, as a later launch
@@ -32,7 +33,6 @@ public abstract class GameTest : IDisposable
         EngineLoop.Reset();
         DG.Tweening.DOTween.KillAll();
         ResetStatics();
-        TJSDK.StandIn.Reset();
         Driver.Boot();
     }
 
@@ -58,7 +58,7 @@ public abstract class GameTest : IDisposable
         if (statics == null)
         {
             statics = new List<(FieldInfo, object)>();
-            foreach (var type in assemblies.SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters))
+            foreach (var type in assemblies.SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters && t != typeof(TJSDK.StandIn)))
             {
                 RuntimeHelpers.RunClassConstructor(type.TypeHandle);
                 foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -149,7 +149,7 @@ public static class SceneBuilder
         game.Anchor = new[] { Obj("Anchor0", t, -36, 430).transform, Obj("Anchor1", t, 60, 430).transform };
         game.RefreshStack = Pile("B", Stack.StackType.Refresh, t, 300, 430);
         Button("StockButton", game.RefreshStack.transform, game.RefreshStack.RefreshCards);
-        game.InitialStack = Pile("Initial", Stack.StackType.Base, t, 326, 430);
+        game.InitialStack = Pile("Initial", Stack.StackType.Initial, t, 326, 430);
         game.InitialStack.gameObject.AddComponent<Image>();
         game.RefreshStack2 = Pile("C", Stack.StackType.Refresh2, t, 220, 430);
         game.ChangeStack = new[] { game.RefreshStack.transform, game.InitialStack.transform, game.RefreshStack2.transform, Obj("StockFrame", t).transform };

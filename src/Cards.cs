@@ -394,9 +394,9 @@ public class Cards : MonoBehaviour, ICanvasRaycastFilter, IPointerDownHandler, I
     }
     private void ChangeStack(Stack _target, bool SetData)
     {
-        // Cards on the refresh pile face down, and cards on Refresh2 face up. The field is set
-        // before ChangeSide so the Side setter's flip animation is skipped.
-        if (_target.Type == Stack.StackType.Refresh)
+        // Cards on the refresh and initial piles face down, and cards on Refresh2 face up. The
+        // field is set before ChangeSide so the Side setter's flip animation is skipped.
+        if (_target.Type == Stack.StackType.Refresh || _target.Type == Stack.StackType.Initial)
         {
             side = SideType.reverse;
             ChangeSide(SideType.reverse);

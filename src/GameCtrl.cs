@@ -1731,10 +1731,9 @@ public class GameCtrl : SceneCtrl
             TipList1.Clear();
             if (SetCtrl.VegasMode)
             {
-                // In Vegas mode, the game is treated as blocked when a one-card draw has an empty
-                // stock, or after two recycles. Because && binds tighter than ||, the recycle
-                // limit applies in either draw mode.
-                if (Draw == 1 && RefreshStack.CardsList.Count == 0 || RefreshCardsCount >= 2)
+                // In Vegas mode, the game is treated as blocked once the stock is empty and no
+                // recycle is left: none in one-card draw, two in three-card draw.
+                if (RefreshStack.CardsList.Count == 0 && (Draw == 1 || RefreshCardsCount >= 2))
                 {
                     for (int i = 0; i < 4; i++)
                     {

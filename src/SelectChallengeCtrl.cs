@@ -71,8 +71,8 @@ public class SelectChallengeCtrl : SceneCtrl
 
     public void Challenge(int _id)
     {
-        // Checks the button label set by CheckBtn to block replaying a completed challenge.
-        if (BtnText[_id-1].text == "完成")
+        // A completed challenge can not be replayed.
+        if (new[] { DailyChallengeCtrl.Medal1, DailyChallengeCtrl.Medal2, DailyChallengeCtrl.Medal3 }[_id - 1])
         {
             return;
         }

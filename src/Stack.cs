@@ -117,7 +117,7 @@ public class Stack : MonoBehaviour, ICanvasRaycastFilter {
         
 
         #region Take out offset and parent move 
-        if (Type == StackType.Base)
+        if (Type == StackType.Initial)
         {
             _card.transform.SetParent(this.transform);
             _card.transform.localScale = Vector3.one;

@@ -85,7 +85,8 @@ public static class Driver
             return null;
         }
         Button bound;
-        if (SceneBuilder.Buttons.TryGetValue(name + "." + method, out bound) && !bound.enabled) return "click not taken: the button is disabled";
+        if (SceneBuilder.Buttons.TryGetValue(name + "." + method, out bound) && !(bound.enabled && bound.gameObject.activeInHierarchy))
+            return "click not taken: the button is disabled or hidden";
         foreach (var c in go.GetComponents<Component>())
         {
             var m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)

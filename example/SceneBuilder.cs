@@ -13,7 +13,7 @@ public static class SceneBuilder
     public static Transform MainCanvas;
     public static GameObject FirstStartDialog;
     static GameManager Manager;
-    // Buttons the scripts can disable, by "object.method" they are bound to.
+    // Buttons the scripts can disable or hide, by "object.method" they are bound to.
     public static readonly Dictionary<string, Button> Buttons = new Dictionary<string, Button>();
 
     // Lengths of the Inspector arrays the scripts index, "Class.field" first, then "field".
@@ -192,9 +192,10 @@ public static class SceneBuilder
         battle.SetActive(false);
         var finish = Obj("BtnFinish", t);
         finish.SetActive(false);
-        Button("Finish", finish.transform, game.Finish);
+        Buttons["Game.Finish"] = Button("Finish", finish.transform, game.Finish);
         game.BtnFinish = finish;
-        game.Btn_RecoveryCards = Button("Btn_RecoveryCards", t, game.RecoveryAllCards).gameObject;
+        Buttons["Game.RecoveryAllCards"] = Button("Btn_RecoveryCards", t, game.RecoveryAllCards);
+        game.Btn_RecoveryCards = Buttons["Game.RecoveryAllCards"].gameObject;
         game.ShowTipNum = Ui<Text>("ShowTipNum", t);
         game.ShowTipNum.gameObject.AddComponent<CanvasGroup>().alpha = 0;
         game.PassBtnsCG = Ui<CanvasGroup>("PassBtns", t);

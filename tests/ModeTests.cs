@@ -79,6 +79,13 @@ public class ModeTests : GameTest
             Do("click Game UseProp");
     }
 
+    // The Finish button shows once the stock has been gone through.
+    static void ShowFinish()
+    {
+        while (!GameCtrl.instance.BtnFinish.activeSelf)
+            GameCtrl.instance.RefreshStack.RefreshCards();
+    }
+
     [Fact]
     public void MagicWandSendsTheLowestNeededCardHomeAndOpensTheShopWhenNoneLeft()
     {
@@ -354,6 +361,7 @@ public class ModeTests : GameTest
         Assert.True(ChampionshipCtrl.Op1Score > 0, "the opponent scores over time");
         var data = BattleData.instance;
         Assert.Same(data.RankSp[0], data.RankImg[0].sprite);
+        ShowFinish();
         Do("click Game Finish");
         Do("click FinishTip Yes");
         Assert.True(BattleData.Bo_Finish);
@@ -573,6 +581,7 @@ public class ModeTests : GameTest
         Assert.True(G.FinishTimeObj.activeSelf);
         EngineLoop.Run(2.5f);
         Assert.Equal(73, GameCtrl.FinishTime);
+        ShowFinish();
         Do("click Game Finish");
         Assert.False(Open(Scene.FinishTip));
         Assert.True(BattleData.Bo_Finish);
@@ -595,6 +604,7 @@ public class ModeTests : GameTest
         ChampionshipCtrl.Op1Score = 2;
         BattleData.Finish(1);
         Assert.False(Open(Scene.BattleFinish));
+        ShowFinish();
         Do("click Game Finish");
         Assert.True(Open(Scene.BattleFinish));
         Assert.Equal(0, ChampionshipCtrl.WinCount);

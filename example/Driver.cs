@@ -49,7 +49,8 @@ public static class Driver
             case "quit": Application.Quit(); return null;
             default: return "unknown command: " + w[0];
         }
-        EngineLoop.Run(1);
+        // The frame that took the input counts as the first of the second.
+        EngineLoop.Run(1 - EngineLoop.FrameTime);
         return error;
     }
 

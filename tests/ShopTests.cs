@@ -447,7 +447,7 @@ public class ShopTests : GameTest
         Assert.True(battle.Board[2].activeSelf && battle.tipText.activeSelf);
         Do("click Battle SkippingBtn");
         Assert.False(battle.Board[2].activeSelf);
-        Do("wait 6");
+        Do("wait 7");
         Assert.Equal(SceneManager.SceneName.Game, Top);
         Assert.True(ChampionshipCtrl.Bo_Battle);
         Assert.Equal(0, Wands + Shuffles);
@@ -457,7 +457,7 @@ public class ShopTests : GameTest
         Do("click Championship EnterBattle 2");
         Do("click Battle GetRewardBtn");
         Assert.Equal(1, Wands + Shuffles);
-        Do("wait 6");
+        Do("wait 7");
         Assert.True(ChampionshipCtrl.Bo_Battle);
         Assert.Equal(SceneManager.SceneName.Game, Top);
     }

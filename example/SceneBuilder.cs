@@ -19,16 +19,15 @@ public static class SceneBuilder
     // Lengths of the Inspector arrays the scripts index, "Class.field" first, then "field".
     static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
     {
-        { "ChangeStack", 4 }, { "Anchor", 2 }, { "MoveTran", 5 }, { "PropBtnNum", 4 }, { "TypeSp", 3 },
-        { "RedTip", 4 }, { "Btn_EffectObj", 5 }, { "HideObj", 2 }, { "DailyRewardLeftTime", 6 },
-        { "AdvBtns", 2 }, { "PlayerArray", 4 }, { "RankImg", 4 }, { "RankSp", 4 }, { "FinishObj", 4 },
+        { "MoveTran", 5 }, { "PropBtnNum", 4 }, { "TypeSp", 3 },
+        { "RedTip", 4 }, { "Btn_EffectObj", 5 }, { "HideObj", 2 },
+        { "AdvBtns", 2 }, { "RankSp", 4 }, { "FinishObj", 4 },
         { "BattleCtrl.Board", 3 }, { "ReadTimeSp", 4 }, { "A1Player", 2 }, { "A2Player", 4 },
         { "SpMedalIcon", 3 }, { "DefineThemeCtrl.choose", 3 }, { "Arrow", 2 }, { "GameExplain", 12 },
         { "DailyExplain", 4 }, { "ChampionExplain", 3 }, { "RecordText", 7 }, { "DateText", 7 },
         { "BtnSp", 2 }, { "BtnText", 3 }, { "BtnImg", 3 }, { "ChallengeBoardImg", 3 },
-        { "DailyRewardImg", 6 }, { "DailyRewardText", 6 }, { "DailyRewardSp", 3 }, { "PropAd", 2 },
-        { "PropGo", 2 }, { "goldGos", 3 }, { "StatisticsCtrl.ShowText", 6 }, { "SuccessCtrl.ShowText", 5 },
-        { "Btns", 3 }, { "chooseArray", 3 }, { "PageObj", 3 }, { "ShowChanceText", 1 },
+        { "DailyRewardImg", 6 }, { "DailyRewardSp", 3 }, { "StatisticsCtrl.ShowText", 6 }, { "SuccessCtrl.ShowText", 5 },
+        { "Btns", 3 }, { "chooseArray", 3 },
     };
 
     static GameObject Obj(string name, Transform parent, float x = 0, float y = 0, params Type[] components)

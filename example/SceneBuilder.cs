@@ -19,7 +19,7 @@ public static class SceneBuilder
     // Lengths of the Inspector arrays the scripts index, "Class.field" first, then "field".
     static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
     {
-        { "MoveTran", 5 }, { "PropBtnNum", 4 }, { "TypeSp", 3 },
+        { "MoveTran", 5 }, { "TypeSp", 3 },
         { "RedTip", 4 }, { "Btn_EffectObj", 5 }, { "HideObj", 2 },
         { "AdvBtns", 2 }, { "RankSp", 4 }, { "FinishObj", 4 },
         { "BattleCtrl.Board", 3 }, { "ReadTimeSp", 4 }, { "A1Player", 2 }, { "A2Player", 4 },

@@ -46,7 +46,7 @@ public static class Driver
                 if (w.Length < 2 || !float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out s)) return "usage: wait <seconds>";
                 EngineLoop.Run(s);
                 return null;
-            case "quit": Application.Quit(); return null;
+            case "quit": Application.Quit(); break;
             default: return "unknown command: " + w[0];
         }
         // The frame that took the input counts as the first of the second.
@@ -170,7 +170,7 @@ public static class Driver
         {
             sb.Append("score ").Append(g.TextScore.text).Append("  steps ").Append(g.TextStep.text);
             if (g.TextTime.gameObject.activeInHierarchy) sb.Append("  time ").Append(g.TextTime.text);
-            sb.Append("  game ").Append(g.TypeText.text).Append('\n');
+            sb.Append("  game ").Append(g.TypeText.text).Append("  background ").Append(SceneBuilder.Background.sprite?.name).Append('\n');
             foreach (var s in new[] { g.RefreshStack, g.RefreshStack2 }.Concat(g.RecoveryStack).Concat(g.BaseStack))
                 sb.Append(s.StrID).Append(": ").Append(string.Join(" ", s.CardsList.Select(Name))).Append('\n');
             if (g.CacheStack.CardsList.Count > 0) sb.Append("moving: ").Append(string.Join(" ", g.CacheStack.CardsList.Select(Name))).Append('\n');

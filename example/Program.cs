@@ -18,6 +18,9 @@ public static class Program
                 Console.WriteLine(error);
             Console.Write(Driver.Screen());
         }
+        // The end of input quits too, with Unity's teardown.
+        if (!EngineLoop.QuitRequested)
+            Driver.Do("quit");
         Console.WriteLine("quit");
     }
 }

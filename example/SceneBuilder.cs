@@ -12,6 +12,7 @@ public static class SceneBuilder
     public static GameObject Root;
     public static Transform MainCanvas;
     public static GameObject FirstStartDialog;
+    public static Image Background;
     static GameManager Manager;
     // Buttons the scripts can disable or hide, by "object.method" they are bound to.
     public static readonly Dictionary<string, Button> Buttons = new Dictionary<string, Button>();
@@ -27,7 +28,7 @@ public static class SceneBuilder
         { "DailyExplain", 4 }, { "ChampionExplain", 3 }, { "RecordText", 7 }, { "DateText", 7 },
         { "BtnSp", 2 }, { "BtnText", 3 }, { "BtnImg", 3 }, { "ChallengeBoardImg", 3 },
         { "DailyRewardImg", 6 }, { "DailyRewardSp", 3 }, { "StatisticsCtrl.ShowText", 6 }, { "SuccessCtrl.ShowText", 5 },
-        { "Btns", 3 }, { "chooseArray", 3 },
+        { "chooseArray", 3 },
     };
 
     static GameObject Obj(string name, Transform parent, float x = 0, float y = 0, params Type[] components)
@@ -57,7 +58,7 @@ public static class SceneBuilder
         return b;
     }
 
-    // Toggles of one page group: turning one on turns the others off, as a ToggleGroup does.
+    // Toggles of one page group: turning one on first turns the others off, as a ToggleGroup does.
     static Toggle[] ToggleGroup(Transform parent, string[] names, Action<bool>[] listeners, Component[] owners = null)
     {
         var toggles = new Toggle[names.Length];
@@ -69,13 +70,13 @@ public static class SceneBuilder
         for (int i = 0; i < names.Length; i++)
         {
             int me = i;
-            toggles[i].onValueChanged.AddListener(listeners[i].Invoke);
             toggles[i].onValueChanged.AddListener(on =>
             {
                 if (!on) return;
                 for (int j = 0; j < toggles.Length; j++)
                     if (j != me) toggles[j].isOn = false;
             });
+            toggles[i].onValueChanged.AddListener(listeners[i].Invoke);
         }
         return toggles;
     }
@@ -130,6 +131,7 @@ public static class SceneBuilder
     static void BuildGame(GameCtrl game, Transform prefabs)
     {
         var t = game.transform;
+        Background = Obj("Background", t, 0, 0, typeof(Image), typeof(ThemeBG)).GetComponent<Image>();
         var card = Obj("Cards", prefabs, 0, 0, typeof(Cards));
         var cards = card.GetComponent<Cards>();
         cards.CardImg = Ui<Image>("CardImg", card.transform);
@@ -341,6 +343,13 @@ public static class SceneBuilder
         success.rateGo.SetActive(false);
         success.rateBtn = Ui<Button>("rateBtn", success.rateGo.transform);
         success.rateCloseBtn = Ui<Button>("rateCloseBtn", success.rateGo.transform);
+        Buttons["Success.DoubleGold"] = Button("DoubleGold", success.transform, success.DoubleGold);
+        Buttons["Success.FreeProp"] = Button("FreeProp", success.transform, success.FreeProp);
+        success.Btns = new[] { Obj("Btns0", success.transform), Buttons["Success.DoubleGold"].gameObject, Buttons["Success.FreeProp"].gameObject };
+
+        var over = S<GameOverTipCtrl>(SceneManager.SceneName.GameOverTip);
+        Buttons["GameOverTip.ShowAnswer"] = Button("ShowAnswer", over.transform, over.ShowAnswer);
+        over.Btn_ShowObj = Buttons["GameOverTip.ShowAnswer"].gameObject;
     }
 
     // Every Inspector field the scene leaves empty gets a blank object named after the field.

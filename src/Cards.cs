@@ -467,12 +467,12 @@ public class Cards : MonoBehaviour, ICanvasRaycastFilter, IPointerDownHandler, I
                 }
             }
         }
-        else if (_stack.Type == Stack.StackType.Recovery)
+        else if (_stack.Type == Stack.StackType.Recovery && ChildrenList.Count == 0)
         {
             if (_stack.CardsList.Count > 0)
             {
-                // A recovery pile takes the same suit in ascending order, so an empty pile accepts
-                // only an ace (point 1).
+                // A recovery pile takes a single card of the same suit in ascending order, so an
+                // empty pile accepts only an ace (point 1).
                 if( _stack.GetLastCard().Point == Point - 1 && _stack.GetLastCard().Suit == this.Suit){
                     return true;
                 }

@@ -58,8 +58,9 @@ public class DailyChallengeCtrl : SceneCtrl
         {
             int LastDay = CalendarDay;
             CalendarDay = value;
-            // 0 means no day was chosen yet, so there is no old button to redraw.
-            if (LastDay != 0)
+            // 0 means no day was chosen yet, and a day the shown month lacks has no button, so
+            // there is no old button to redraw.
+            if (LastDay != 0 && LastDay <= DateTime.DaysInMonth(CalendarYear, CalendarMonth))
             {
                 CalendarBtnArray[LastDay - 1].CheckBtn();
             }

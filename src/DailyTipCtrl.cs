@@ -21,13 +21,14 @@ public class DailyTipCtrl : SceneCtrl
     /// </summary>
     void OnEnable()
     {
-        if (!DailyChallengeCtrl.Medal1)
+        DateTime dt = DateTime.Now;
+        if (!PlayerPrefs.HasKey("Medal1" + dt.Year + dt.Month + dt.Day))
         {
             ChallengeID = 1;
             Content.text = "完成今日挑战牌局，赢取属于你的皇冠和魔法棒！";
         }
         else
-            if (!DailyChallengeCtrl.Medal2)
+            if (!PlayerPrefs.HasKey("Medal2" + dt.Year + dt.Month + dt.Day))
         {
             ChallengeID = 2;
             Content.text = "完成每日挑战2（无提示），赢取属于你的皇冠和魔法棒！";

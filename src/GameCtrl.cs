@@ -827,6 +827,15 @@ public class GameCtrl : SceneCtrl
     }
 
     /// <summary>
+    /// True when the current deal is stored deal CardsGroupID of this draw mode, the only deals
+    /// IEPassAnim has a solution for; random and easy deals have none.
+    /// </summary>
+    public bool Bo_HasAnswer
+    {
+        get { return CardsDeck == (Draw == 1 ? DataManager.CardsGroup1Array : DataManager.CardsGroup3Array)[CardsGroupID].deck; }
+    }
+
+    /// <summary>
     /// Replays the stored solution for CardsGroupID. Each move is three characters: source stack,
     /// destination stack, and count. For example, "3A1" moves one card from tableau 3 onto
     /// foundation 3.

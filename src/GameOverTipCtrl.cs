@@ -8,6 +8,7 @@ public class GameOverTipCtrl : SceneCtrl
     public GameObject Btn_ShowObj;
     void OnEnable()
     {
+        Btn_ShowObj.SetActive(GameCtrl.instance.Bo_HasAnswer);
         GameAddSet.failNum++;
         // Counts failures so an interstitial ad shows on every second failure; the counter resets
         // to zero after each ad.
@@ -79,6 +80,8 @@ public class GameOverTipCtrl : SceneCtrl
 
     public void ShowAnswer()
     {
+        if (!GameCtrl.instance.Bo_HasAnswer)
+            return;
         LORMEMEX.Event("Hao_To_Play");
         ShopCtrl.bo_openGameOver = false;
         // Flag is set before dealing so the redeal starts in show-answer mode.

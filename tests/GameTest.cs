@@ -36,7 +36,8 @@ public abstract class GameTest : IDisposable
         Driver.Boot();
     }
 
-    // A later launch: same PlayerPrefs file, new process.
+    // A later launch: same PlayerPrefs file, new process. The last one ended as the test left it:
+    // after quit with Unity's teardown, else as if killed.
     protected void Relaunch()
     {
         EngineLoop.Reset();

@@ -137,6 +137,11 @@ public class ModeTests : GameTest
     public void ShowAnswerReplaysTheStoredSolutionToAFullBoardInBothDrawModes()
     {
         Later();
+        SceneManager.instance.OpenScene(Scene.GameOverTip);
+        EngineLoop.Run(1);
+        Assert.False(Ctrl<GameOverTipCtrl>(Scene.GameOverTip).Btn_ShowObj.activeSelf, "an easy deal has no stored answer");
+        Assert.StartsWith("click not taken", Driver.Do("click GameOverTip ShowAnswer"));
+        Assert.False(GameCtrl.Bo_ShowPass);
         PlayerPrefs.SetInt("EasyGroupID", DataManager.EasyCardsGroup.Length - 1);
         foreach (int draw in new[] { 1, 3 })
         {
@@ -292,7 +297,11 @@ public class ModeTests : GameTest
     public void DailyChallengeDealsTodaysDealAndAWinSetsTheMedalOnTheCalendar()
     {
         var today = DateTime.Now;
-        Later(() => { PlayerPrefs.SetInt("PropNum", 60); PlayerPrefs.SetInt("TimeMode", 1); });
+        // The latest month of 31 days whose 31st cell lies outside the next, shorter month.
+        var m = new DateTime(today.Year, today.Month, 1).AddMonths(-1);
+        while (DateTime.DaysInMonth(m.Year, m.Month) < 31 || m.AddMonths(1).AddDays(30).Day == 31 || (int)m.DayOfWeek < 4)
+            m = m.AddMonths(-1);
+        Later(() => { PlayerPrefs.SetInt("PropNum", 60); PlayerPrefs.SetInt("TimeMode", 1); PlayerPrefs.SetInt("EnterGameYear", m.Year); PlayerPrefs.SetInt("EnterGameMonth", m.Month); });
         Do("click Game DailyChallenge");
         Assert.Equal(Scene.DailyTip, SceneManager.CurrentScene);
         Do("click DailyTip Close");
@@ -319,6 +328,33 @@ public class ModeTests : GameTest
         Assert.True(cell.Icon.enabled);
         Assert.Same(DailyChallengeCtrl.instance.SpMedalIcon[0], cell.Icon.sprite);
         Assert.Equal("", cell.ShowText.text);
+
+        // The 31st chosen, then the next month: no 31 shows there, its cell is ignored, day 1 deals.
+        if (Open(Scene.DailyTip)) Do("click DailyTip Close");
+        while (DailyChallengeCtrl.CalendarYear != m.Year || DailyChallengeCtrl.CalendarMonth != m.Month)
+            Do("click DailyChallenge Left");
+        int cell31 = (int)m.DayOfWeek + 7 + 30;
+        Do("click Date" + cell31 + " Click");
+        Do("click DailyChallenge Right");
+        Assert.DoesNotContain(Ctrl<DailyChallengeCtrl>(Scene.DailyChallenge).GetComponentsInChildren<CalendarDate>(), c => c.GetComponent<CanvasGroup>().alpha > 0 && c.ShowText.text == "31");
+        Do("click Date" + cell31 + " Click");
+        Assert.Equal(1, DailyChallengeCtrl.ChooseDay);
+        Do("click DailyChallenge StartChallenge");
+        Do("click SelectChallenge Challenge 1");
+        EngineLoop.Run(2);
+        Assert.Equal(DataManager.CardsGroup1Array[m.AddMonths(1).DayOfYear].deck, Deck());
+
+        // The tip that comes after 3 minutes offers the first challenge not won today.
+        foreach (int next in new[] { 2, 3 })
+        {
+            Relaunch();
+            Do("wait 180");
+            Do("click DailyTip Challenge");
+            Assert.Equal(next, DailyChallengeCtrl.ChallengeID);
+            EngineLoop.Run(2);
+            SceneManager.instance.OpenScene(Scene.Success);
+            EngineLoop.Run(1);
+        }
     }
 
     [Fact]
@@ -387,6 +423,14 @@ public class ModeTests : GameTest
         EngineLoop.Run(2);
         Assert.False(ChampionshipCtrl.Bo_Battle);
         Assert.False(G.ShowObj[0].activeSelf);
+
+        Do("click Game OpenMenu");
+        Do("click Menu EnterChampionship");
+        Do("click Championship EnterBattle 1");
+        EngineLoop.Run(10);
+        Do("quit");
+        Relaunch();
+        Assert.InRange(ChampionshipCtrl.Challenge1CD, 1790, 1800);
     }
 
     [Fact]

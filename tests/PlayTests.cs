@@ -272,6 +272,17 @@ public class PlayTests : GameTest
         Assert.EndsWith("## TC 9H", P("3"));
         Assert.EndsWith("## 9D 8S", P("6"));
         Assert.Equal(5, GameCtrl.Step);
+
+        // A run dropped on a foundation goes back; its lead card alone still goes up.
+        Deal(new[] { "AS", "2S", "3S", "4S", "5S", "4D", "5C" });
+        foreach (var c in "0123") Do("tap " + c);
+        Do("drag 5 5 4");
+        var before = (Board(), GameCtrl.Step, GameCtrl.Score);
+        Do("drag 4 4 7");
+        Assert.Equal(before, (Board(), GameCtrl.Step, GameCtrl.Score));
+        Do("drag 4 5 6");
+        Do("tap 4");
+        Assert.Equal("AS 2S 3S 4S 5S", P("7"));
     }
 
     [Fact]

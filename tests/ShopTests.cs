@@ -48,6 +48,10 @@ public class ShopTests : GameTest
         Do("click GoldTip ToShop");
         Assert.Equal(SceneManager.SceneName.Shop, Top);
         Assert.True(ShopCtrl.instance.TogglePages[1].activeSelf);
+        Do("click Shop ToggleProp");
+        Do("click Shop Close");
+        Do("click Game OpenShop");
+        Assert.True(ShopCtrl.instance.TogglePages[2].activeSelf, "the shop reopens on the page it was closed on");
     }
 
     [Fact]
@@ -140,7 +144,7 @@ public class ShopTests : GameTest
     [Fact]
     public void ThemesChooseOwnedOnesAndBuyACardBackWithGoldAndTheCardsFollow()
     {
-        Later(150);
+        Later(350);
         Do("click Game OpenTheme");
         Assert.Equal(SceneManager.SceneName.Theme, Top);
         Do("click Theme1 Select");
@@ -154,9 +158,23 @@ public class ShopTests : GameTest
         Assert.True(ThemeCtrl.instance.PageObj[2].activeSelf);
         Assert.Contains("ContentText: Buy it for 100 gold?", Do("click Back2 Select"));
         Do("click BuyThemeTip Sure");
-        Assert.Equal((50, 2), (Gold, ThemeCtrl.BackThemeID));
+        Assert.Equal((250, 2), (Gold, ThemeCtrl.BackThemeID));
         Assert.True(PlayerPrefs.HasKey("OwnBack2"));
         AssertCardSprites(1, 2);
+        Do("click Theme Close");
+        Do("click Set Close");
+        Do("click Game OpenTheme");
+        Assert.True(ThemeCtrl.instance.PageObj[2].activeSelf, "the theme screen reopens on the page it was closed on");
+
+        Do("click Theme ToggleBG");
+        Do("click BG4 Select");
+        Do("click BuyThemeTip Sure");
+        Assert.Equal((50, "Theme/bg/4"), (Gold, SceneBuilder.Background.sprite.name));
+        Do("click BG1 Select");
+        Assert.Equal("Theme/bg/1", SceneBuilder.Background.sprite.name);
+        Do("click BG4 Select");
+        Relaunch();
+        Assert.Equal((50, "Theme/bg/4"), (Gold, SceneBuilder.Background.sprite.name));
     }
 
     [Fact]
@@ -340,6 +358,10 @@ public class ShopTests : GameTest
         Assert.Equal(2, PlayerPrefs.GetInt("DailyReward1"));
         Assert.Contains("DailyRewardText: Claimed", Do("click Shop GetTimeReward 1"));
         Assert.Equal(5, Gold);
+        int stay = GameManager.GameStayTime;
+        Do("quit");
+        Relaunch();
+        Assert.InRange(GameManager.GameStayTime, stay, stay + 5);
     }
 
     [Fact]
@@ -424,12 +446,23 @@ public class ShopTests : GameTest
         SceneManager.instance.OpenScene(SceneManager.SceneName.Success);
         EngineLoop.Run(1);
         Assert.Equal(30, Gold);
-        Do("click Success FreeProp");
-        Assert.Equal(2, Wands);
-        Do("click Tip Sure");
+        Assert.StartsWith("click not taken", Driver.Do("click Success FreeProp"));
         Do("click Success DoubleGold");
         Assert.Equal(40, Gold);
         Assert.DoesNotContain(SceneManager.SceneName.Success, SceneManager.SceneList);
+
+        // A daily win offers a free wand instead, once.
+        Do("wait 2");
+        Do("click Game DailyChallenge");
+        Do("click DailyTip Challenge");
+        EngineLoop.Run(2);
+        SceneManager.instance.OpenScene(SceneManager.SceneName.Success);
+        EngineLoop.Run(1);
+        Do("click Success FreeProp");
+        Assert.Equal(2, Wands);
+        Do("click Tip Sure");
+        Assert.StartsWith("click not taken", Driver.Do("click Success FreeProp"));
+        Assert.Equal(2, Wands);
         Assert.Equal(5, TJSDK.StandIn.Log.Count(l => l == "ad reward -> 发放奖励"));
     }
 
@@ -465,7 +498,12 @@ public class ShopTests : GameTest
     [Fact]
     public void WithoutAdsNoAdRewardIsGivenAndTheAdChancesRunOut()
     {
-        Later(50);
+        Later(40);
+        SceneManager.instance.OpenScene(SceneManager.SceneName.Success);
+        EngineLoop.Run(1);
+        Assert.StartsWith("click not taken", Driver.Do("click Success DoubleGold"));
+        Do("click Success Close");
+        Do("wait 2");
         Do("click Game OpenShop");
         Do("click Shop WatchAdv");
         Do("click Shop Buy2");

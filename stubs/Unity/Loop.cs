@@ -24,6 +24,7 @@ namespace UnityEngine
         internal static double time;
         static int endOfFrameDone = -1;
         static bool resetting;
+        static bool quitDone;
 
         class Timer
         {
@@ -101,18 +102,25 @@ namespace UnityEngine
                 DestroyNow(o);
             }
             Input.EndFrame();
+            if (QuitRequested && !quitDone)
+            {
+                quitDone = true;
+                Teardown();
+            }
         }
 
         public static void Run(float seconds)
         {
             int n = (int)Math.Round(seconds / FrameTime);
-            for (int i = 0; i < n && !QuitRequested; i++)
+            for (int i = 0; i < n && !quitDone; i++)
             {
                 Step();
             }
         }
 
-        public static void Reset()
+        // Unity quits at the end of the frame that asked for it: every active script gets OnDisable,
+        // then every awoken one OnDestroy.
+        static void Teardown()
         {
             resetting = true;
             foreach (MonoBehaviour b in behaviours.ToArray())
@@ -130,6 +138,13 @@ namespace UnityEngine
                     Call(b, "OnDestroy", true);
                 }
             }
+            resetting = false;
+        }
+
+        // A new process: the old one's objects are gone without messages, as when it was killed.
+        public static void Reset()
+        {
+            resetting = true;
             foreach (GameObject g in AllObjects)
             {
                 g.destroyed = true;
@@ -148,6 +163,7 @@ namespace UnityEngine
             Input.EndFrame();
             Log.Clear();
             QuitRequested = false;
+            quitDone = false;
             PlayerPrefs.Drop();
             resetting = false;
         }

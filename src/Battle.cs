@@ -114,7 +114,6 @@ public class BattleData : MonoBehaviour
         public float FinishTime;
         public void Init()
         {
-            this.CD = this.ScoreCD;
             // With a streak of 3 or more wins every opponent runs at the top pace and never
             // finishes on its own timer.
             if (ChampionshipCtrl.WinCount >= 3)
@@ -129,6 +128,8 @@ public class BattleData : MonoBehaviour
                 this.Lv = Random.Range(1, 3);
                 this.FinishTime = Random.Range(60, 90);
             }
+            // The first wait follows the level just chosen.
+            this.CD = this.ScoreCD;
         }
     }
     /// <summary>

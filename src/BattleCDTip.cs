@@ -71,6 +71,7 @@ public class BattleCDTip : SceneCtrl
         {
             ChampionshipCtrl.SetCD(0);
             SceneManager.instance.CloseScene(SceneManager.SceneName.BattleCDTip);
+            return;
         }
         if (AdvChance <= 0)
         {

@@ -55,9 +55,9 @@ public class CalendarDate : MonoBehaviour
         // them.
         if (DailyChallengeCtrl.Bo_LastMonth) CG.alpha = (Day <= DateTime.Now.Day ? 1 : 0.3f);
         else CG.alpha = 1;
-        // The key joins year, month and day with no separators. A value of 0 means no medal; value
+        // The key joins year, two-digit month and two-digit day. A value of 0 means no medal; value
         // n uses SpMedalIcon[n - 1], and 3 also gets the effect material.
-        int MDX = PlayerPrefs.GetInt("Medal" + DailyChallengeCtrl.CalendarYear + DailyChallengeCtrl.CalendarMonth + Day);
+        int MDX = PlayerPrefs.GetInt("Medal" + DailyChallengeCtrl.CalendarYear + DailyChallengeCtrl.CalendarMonth.ToString("00") + Day.ToString("00"));
         if (MDX > 0)
         {
             Icon.enabled = true;

@@ -281,9 +281,8 @@ public class Cards : MonoBehaviour, ICanvasRaycastFilter, IPointerDownHandler, I
         GameCtrl.TipCD = 0;
         transform.DOKill();
         ClickDownPos = transform.position;
-        // Pressing moves the card and its followers onto the cache pile at once, and that resets
-        // its score state in Init. The offset keeps the grab point under the finger while
-        // dragging.
+        // Pressing moves the card and its followers onto the cache pile at once, and Init clears
+        // its hint state. The offset keeps the grab point under the finger while dragging.
         MoveStackTo(GameCtrl.instance.CacheStack);
         GameCtrl.Offset = transform.position - Camera.main.ScreenToWorldPoint(Input.mousePosition);
         GameCtrl.TargetCard = transform;
@@ -363,6 +362,12 @@ public class Cards : MonoBehaviour, ICanvasRaycastFilter, IPointerDownHandler, I
         if (_target.Type == Stack.StackType.Cache){
             Init();
         }
+        else if (_target.Type == Stack.StackType.Initial){
+            // A card goes back to the initial pile only for a new deal, so its score state starts
+            // over here and not on each pick-up.
+            movecount = 0;
+            Score = 15;
+        }
         else if (_setdata && _target.Type == Stack.StackType.Recovery){
             MoveCount++;
             // Collecting pays everything the card still holds (15, or 10 after a base move) and
@@ -384,8 +389,6 @@ public class Cards : MonoBehaviour, ICanvasRaycastFilter, IPointerDownHandler, I
     }
 
     private void Init(){
-        MoveCount = 0;
-        Score = 15;
         Bo_Tip = false;
         Anim2Tweener.Kill();
         CardImg.transform.DOKill();

@@ -135,7 +135,7 @@ public class DailyChallengeCtrl : SceneCtrl
 
     /// <summary>
     /// Reopening rebuilds the calendar on the last chosen day, then offers today's tip after 0.1s
-    /// if today has fewer than 3 medals.
+    /// if today is the chosen day and has fewer than 3 medals.
     /// </summary>
     void OnEnable()
     {
@@ -146,7 +146,7 @@ public class DailyChallengeCtrl : SceneCtrl
         StartCoroutine(MyFunction.DelayDo(() =>
         {
             DateTime dt = System.DateTime.Now;
-            if (!Bo_Daily && ChooseDay == dt.Day && PlayerPrefs.GetInt("Medal" + dt.Year + dt.Month + dt.Day, 0) < 3)
+            if (!Bo_Daily && Bo_LastMonth && ChooseDay == dt.Day && PlayerPrefs.GetInt("Medal" + dt.Year + dt.Month.ToString("00") + dt.Day.ToString("00"), 0) < 3)
             {
                 SceneManager.instance.OpenScene(SceneManager.SceneName.DailyTip);
             }
@@ -185,38 +185,38 @@ public class DailyChallengeCtrl : SceneCtrl
     {
         // Reads use the calendar date and writes use the challenge date, so awarding medals
         // doesn't depend on the day shown.
-        get { return PlayerPrefs.GetInt("Medal" + CalendarYear + CalendarMonth + ChooseDay, 0); }
+        get { return PlayerPrefs.GetInt("Medal" + CalendarYear + CalendarMonth.ToString("00") + ChooseDay.ToString("00"), 0); }
         set
         {
-            PlayerPrefs.SetInt("Medal" + ChallengeYear + ChallengeMonth + ChallengeDay, value);
+            PlayerPrefs.SetInt("Medal" + ChallengeYear + ChallengeMonth.ToString("00") + ChallengeDay.ToString("00"), value);
         }
     }
 
 
     public static bool Medal1
     {
-        get { return PlayerPrefs.HasKey("Medal1" + CalendarYear + CalendarMonth + ChooseDay); }
+        get { return PlayerPrefs.HasKey("Medal1" + CalendarYear + CalendarMonth.ToString("00") + ChooseDay.ToString("00")); }
         set
         {
-            PlayerPrefs.SetInt("Medal1" + ChallengeYear + ChallengeMonth + ChallengeDay, 1);
+            PlayerPrefs.SetInt("Medal1" + ChallengeYear + ChallengeMonth.ToString("00") + ChallengeDay.ToString("00"), 1);
         }
     }
 
     public static bool Medal2
     {
-        get { return PlayerPrefs.HasKey("Medal2" + CalendarYear + CalendarMonth + ChooseDay); }
+        get { return PlayerPrefs.HasKey("Medal2" + CalendarYear + CalendarMonth.ToString("00") + ChooseDay.ToString("00")); }
         set
         {
-            PlayerPrefs.SetInt("Medal2" + ChallengeYear + ChallengeMonth + ChallengeDay, 1);
+            PlayerPrefs.SetInt("Medal2" + ChallengeYear + ChallengeMonth.ToString("00") + ChallengeDay.ToString("00"), 1);
         }
     }
 
     public static bool Medal3
     {
-        get { return PlayerPrefs.HasKey("Medal3" + CalendarYear + CalendarMonth + ChooseDay); }
+        get { return PlayerPrefs.HasKey("Medal3" + CalendarYear + CalendarMonth.ToString("00") + ChooseDay.ToString("00")); }
         set
         {
-            PlayerPrefs.SetInt("Medal3" + ChallengeYear + ChallengeMonth + ChallengeDay, 1);
+            PlayerPrefs.SetInt("Medal3" + ChallengeYear + ChallengeMonth.ToString("00") + ChallengeDay.ToString("00"), 1);
         }
     }
 

@@ -14,15 +14,14 @@ public class DefineThemeCtrl : SceneCtrl
     }
 
     /// <summary>
-    /// Alpha is set to 1 before the fade, so the screen shows at once and the fade does nothing
-    /// visible.
+    /// Fades in from alpha 0 while the board is set in place at once.
     /// </summary>
     public override void OpenScene()
     {
         AudioManager.Play(0);
 
         CG.DOKill(false);
-        CG.alpha = 1f;
+        CG.alpha = 0f;
         gameObject.SetActive(true);
         CG.DOFade(1f, 0.2f).SetUpdate(true).SetEase(Ease.Linear);
         Board.DOKill(false);

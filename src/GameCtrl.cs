@@ -1161,7 +1161,7 @@ public class GameCtrl : SceneCtrl
             RedTip[0].SetActive(false);
         }
 
-        if (PlayerPrefs.GetInt("Medal" + dt.Year + dt.Month + dt.Day, 0) < 3)
+        if (PlayerPrefs.GetInt("Medal" + dt.Year + dt.Month.ToString("00") + dt.Day.ToString("00"), 0) < 3)
         {
             RedTip[1].SetActive(false);
         }
@@ -1987,7 +1987,9 @@ public class GameCtrl : SceneCtrl
 
     private IEnumerator IEPropAnim(bool magic)
     {
+        // Pays what the card still holds and sets it to 0, as a collect does.
         Score += PropNeedCard.Score;
+        PropNeedCard.Score = 0;
         if (magic)
         {
             SceneManager.instance.ForbidClick(true);

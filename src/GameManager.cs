@@ -129,13 +129,12 @@ public class GameManager : MonoBehaviour
         if (!PlayerPrefs.HasKey("GiftPackage"))
             PlayerPrefs.SetString("GiftPackage", "false");
 
-        // Only the day of the month is compared, so the same day in another month does not refill
-        // ADTimes.
-        if (!DateTime.Now.Day.ToString().Equals(PlayerPrefs.GetString("Day", "0")))
+        // The whole date is compared, so the same day in another month refills ADTimes too.
+        if (!DateTime.Now.ToString("yyyy-MM-dd").Equals(PlayerPrefs.GetString("Day", "0")))
         {
             // Refills the free hint count to 10 once per day.
             PlayerPrefs.SetInt("ADTimes", 10);
-            PlayerPrefs.SetString("Day", DateTime.Now.Day.ToString());
+            PlayerPrefs.SetString("Day", DateTime.Now.ToString("yyyy-MM-dd"));
         }
 
         ADTimes = PlayerPrefs.GetInt("ADTimes");
@@ -189,14 +188,13 @@ public class GameManager : MonoBehaviour
         if (SceneManager.SceneList.Contains(SceneManager.SceneName.Shop))
         {
             ShopCtrl.instance.CheckDailyReward();
-            // Format "00:00" puts the raw second count into digits, so 240 seconds shows as 02:40,
-            // not 04:00. The next tick rewrites these in mm:ss form.
-            DailyRewardLeftTime[0].text = Mathf.Max(0, 60 - GameStayTime).ToString("00:00");
-            DailyRewardLeftTime[1].text = Mathf.Max(0, 300 - GameStayTime).ToString("00:00");
-            DailyRewardLeftTime[2].text = Mathf.Max(0, 600 - GameStayTime).ToString("00:00");
-            DailyRewardLeftTime[3].text = Mathf.Max(0, 1200 - GameStayTime).ToString("00:00");
-            DailyRewardLeftTime[4].text = Mathf.Max(0, 2400 - GameStayTime).ToString("00:00");
-            DailyRewardLeftTime[5].text = Mathf.Max(0, 3600 - GameStayTime).ToString("00:00");
+            // Seconds left as mm:ss, the same form as each tick writes.
+            DailyRewardLeftTime[0].text = TimeSpan.FromSeconds(Mathf.Max(0, 60 - GameStayTime)).ToString(@"mm\:ss");
+            DailyRewardLeftTime[1].text = TimeSpan.FromSeconds(Mathf.Max(0, 300 - GameStayTime)).ToString(@"mm\:ss");
+            DailyRewardLeftTime[2].text = TimeSpan.FromSeconds(Mathf.Max(0, 600 - GameStayTime)).ToString(@"mm\:ss");
+            DailyRewardLeftTime[3].text = TimeSpan.FromSeconds(Mathf.Max(0, 1200 - GameStayTime)).ToString(@"mm\:ss");
+            DailyRewardLeftTime[4].text = TimeSpan.FromSeconds(Mathf.Max(0, 2400 - GameStayTime)).ToString(@"mm\:ss");
+            DailyRewardLeftTime[5].text = TimeSpan.FromSeconds(Mathf.Max(0, 3600 - GameStayTime)).ToString(@"mm\:ss");
         }
 
 
@@ -336,7 +334,7 @@ public class GameManager : MonoBehaviour
         // battle is on, and fewer than 3 medals were earned today. The Game screen must also be on
         // top.
         if (!GameCtrl.bo_Dealing && GameCtrl.instance.CacheStack.CardsList.Count <= 0 && !GameCtrl.Bo_ShowPass
-            && !ChampionshipCtrl.Bo_Battle && PlayerPrefs.GetInt("Medal" + DateTime.Now.Year + DateTime.Now.Month + DateTime.Now.Day, 0) < 3)
+            && !ChampionshipCtrl.Bo_Battle && PlayerPrefs.GetInt("Medal" + DateTime.Now.Year + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00"), 0) < 3)
         {
             if (SceneManager.CurrentScene == SceneManager.SceneName.Game)
             {

@@ -33,9 +33,8 @@ public class MenuCtrl : SceneCtrl
 
         
         DateTime t = DateTime.Now;
-        // The key joins year, month and day without padding, so different dates can map to the
-        // same key.
-        if (PlayerPrefs.GetInt("Medal" + t.Year + t.Month + t.Day, 0) < 3 )
+        // The key joins year, two-digit month and two-digit day, so each date has its own key.
+        if (PlayerPrefs.GetInt("Medal" + t.Year + t.Month.ToString("00") + t.Day.ToString("00"), 0) < 3 )
         {
             DailyTip.SetActive(true);
         }

@@ -312,6 +312,8 @@ public class ShopCtrl : SceneCtrl
                     PlayerPrefs.SetInt("DailyReward" + id, 2);
                     CheckDailyReward();
                     LORMEMEX.Event(id + "_minute");
+                    if (!Bo_GetDailyReward)
+                        DailyRewardRed.SetActive(false);
                 });
                 parma.cbi.Add(VELMENEX.DevKit.EventType.不发奖励, () =>
                 {

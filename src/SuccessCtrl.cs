@@ -71,7 +71,7 @@ public class SuccessCtrl : SceneCtrl
 			LORMEMEX.Event("finish_Daily_challenge" + DailyChallengeCtrl.ChallengeID);
 			// Medals are counted per calendar day; MedalTotalCount grows only when that day
 			// reaches 3.
-			DailyChallengeCtrl.MedalCount = PlayerPrefs.GetInt("Medal" + DailyChallengeCtrl.ChallengeYear + DailyChallengeCtrl.ChallengeMonth + DailyChallengeCtrl.ChallengeDay, 0) + 1;
+			DailyChallengeCtrl.MedalCount = PlayerPrefs.GetInt("Medal" + DailyChallengeCtrl.ChallengeYear + DailyChallengeCtrl.ChallengeMonth.ToString("00") + DailyChallengeCtrl.ChallengeDay.ToString("00"), 0) + 1;
 			if(DailyChallengeCtrl.MedalCount == 3)
 				DailyChallengeCtrl.MedalTotalCount++;
 		}
@@ -108,7 +108,7 @@ public class SuccessCtrl : SceneCtrl
 		else
 		{
 			Btns[2].SetActive(false);
-			if(PlayerPrefs.GetInt("Count_GAME_double") <10)
+			if(PlayerPrefs.GetInt("Count_GAME_double") <10 && GameAddSet.haveAds())
 			{
 				Btns[1].SetActive(true);
 				DateSetting.SetLocalPositionX(Btns[0].transform, -125);
@@ -120,16 +120,11 @@ public class SuccessCtrl : SceneCtrl
 			}
 		}
 		GoldTran.DOScale(Vector3.one * 1.2f, 0.13f).SetDelay(0.5f).ChangeStartValue(Vector3.one).SetLoops(2, LoopType.Yoyo);
-		// Always puts button 0 back to x 0, overriding the -125 set above.
-		DateSetting.SetLocalPositionX(Btns[0].transform, 0);
 
 		if (GameAddSet.haveAds())
 		{
 			if(GameManager.IsGame())
 				rateGo.SetActive(true);
-			// The double-gold button finally depends only on ads being available, replacing the
-			// choice made above.
-			Btns[1].SetActive(GameAddSet.haveAds());
 		} else Btns[1].SetActive(GameAddSet.haveAds());
 		StartCoroutine(ShowNormal());
 	}

@@ -318,7 +318,7 @@ public class ModeTests : GameTest
         WaitFor(Scene.Success, 15);
         AssertFullFoundations();
         Assert.Equal(score + 700000 / (int)GameCtrl.GameTime, GameCtrl.Score);
-        string day = "" + today.Year + today.Month + today.Day;
+        string day = today.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
         Assert.Equal(1, PlayerPrefs.GetInt("Medal" + day, 0));
         Assert.True(PlayerPrefs.HasKey("Medal1" + day));
 
@@ -544,7 +544,7 @@ public class ModeTests : GameTest
         int begin = (int)first.DayOfWeek + 7;
         Do("click Date" + (begin + 1) + " Click");
         Assert.Equal(2, DailyChallengeCtrl.ChooseDay);
-        string key = "" + first.Year + first.Month + 2;
+        string key = first.ToString("yyyyMM", System.Globalization.CultureInfo.InvariantCulture) + "02";
         int doy = first.DayOfYear + 1;
         var medals = new List<int>();
         foreach (int id in new[] { 3, 2, 1 })
@@ -591,6 +591,33 @@ public class ModeTests : GameTest
             Do("click Date" + (b + now.Day - 1) + " Click");
             Assert.Equal(now.Day, DailyChallengeCtrl.ChooseDay);
         }
+
+        // A medal won on 2 November shows there and not on 12 January of the same year.
+        int y = now.Year - 1;
+        PlayerPrefs.SetInt("EnterGameYear", y);
+        PlayerPrefs.SetInt("EnterGameMonth", 1);
+        Relaunch();
+        Action<int> show = month =>
+        {
+            if (!Open(Scene.DailyChallenge)) Do("click Game DailyChallenge");
+            while (DailyChallengeCtrl.CalendarYear != y || DailyChallengeCtrl.CalendarMonth != month)
+            {
+                if (Open(Scene.DailyTip)) Do("click DailyTip Close");
+                Do("click DailyChallenge Left");
+            }
+        };
+        show(11);
+        Do("click Date" + ((int)new DateTime(y, 11, 1).DayOfWeek + 8) + " Click");
+        Do("click DailyChallenge StartChallenge");
+        Do("click SelectChallenge Challenge 1");
+        EngineLoop.Run(2);
+        SceneManager.instance.OpenScene(Scene.Success);
+        EngineLoop.Run(1);
+        Do("click Success Close");
+        Assert.True(DailyChallengeCtrl.CalendarBtnArray[1].Icon.enabled);
+        show(1);
+        Assert.False(DailyChallengeCtrl.CalendarBtnArray[11].Icon.enabled);
+        Assert.Equal("12", DailyChallengeCtrl.CalendarBtnArray[11].ShowText.text);
     }
 
     [Fact]
@@ -601,6 +628,7 @@ public class ModeTests : GameTest
         {
             foreach (var b in new[] { BattleData.Battle1, BattleData.Battle2, BattleData.Battle3 })
                 b.CD = b.FinishTime = 1e6f;
+            ChampionshipCtrl.Op1Score = ChampionshipCtrl.Op2Score = ChampionshipCtrl.Op3Score = 0;
         };
         Do("click Game OpenMenu");
         Do("click Menu EnterChampionship");

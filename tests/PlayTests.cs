@@ -424,10 +424,24 @@ public class PlayTests : GameTest
         Assert.Equal((15, "2H"), (GameCtrl.Score, P("C")));
         Do("drag C 0 1");
         Do("tap 1");
-        Assert.Equal((35, "AH 2H"), (GameCtrl.Score, P("7")));
-        Assert.Contains("score 35  steps 7", Driver.Screen());
+        Assert.Equal((30, "AH 2H"), (GameCtrl.Score, P("7")));
+        Assert.Contains("score 30  steps 7", Driver.Screen());
         Do("click Game CancelHandle");
         Assert.Equal((20, "AH"), (GameCtrl.Score, P("7")));
+
+        // Picking a card up again pays nothing new: a card is worth 15 in all, however it moves.
+        Do("tap 1");
+        Do("drag 7 1 1");
+        Do("tap 1");
+        Assert.Equal((30, "AH 2H"), (GameCtrl.Score, P("7")));
+
+        // So is a card the magic wand sent home.
+        PlayerPrefs.SetInt("PropNum", 1);
+        Deal(new[] { "AS", "2H", "KS", "QD", "5C", "9C", "3D" });
+        Do("click Game UseProp");
+        Do("drag 7 0 1");
+        Do("tap 1");
+        Assert.Equal((15, "AS"), (GameCtrl.Score, P("7")));
     }
 
     [Fact]

@@ -458,6 +458,8 @@ public class ShopTests : GameTest
         EngineLoop.Run(2);
         SceneManager.instance.OpenScene(SceneManager.SceneName.Success);
         EngineLoop.Run(1);
+        Assert.StartsWith("click not taken", Driver.Do("click Success DoubleGold"));
+        Assert.Equal(-125, SceneBuilder.Root.GetComponentsInChildren<SuccessCtrl>()[0].Btns[0].transform.localPosition.x);
         Do("click Success FreeProp");
         Assert.Equal(2, Wands);
         Do("click Tip Sure");

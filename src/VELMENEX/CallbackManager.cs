@@ -40,7 +40,7 @@ namespace VELMENEX
         /// </summary>
         void ExternCallback(string msg)
         {
-            string[] arr = msg.Split('|');
+            string[] arr = msg.Split(new[] { '|' }, 3);
             string guid = arr[0];
             string state = arr[1];
             string msg2 = arr[2];

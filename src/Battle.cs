@@ -47,7 +47,7 @@ public class BattleData : MonoBehaviour
         }
     }
     ////////////////////////////////////////////////
-    int BattleNum = 1;
+    int LastRacerIndex = 1;
     public Transform[] PlayerArray;
     public Image[] RankImg;
     public Sprite[] RankSp;
@@ -235,7 +235,7 @@ public class BattleData : MonoBehaviour
                     }
                 }
             }
-            if (BattleNum == 3)
+            if (LastRacerIndex == 3)
             {
                 if (!Bo_OP2Finish)
                 {
@@ -361,11 +361,10 @@ public class BattleData : MonoBehaviour
         PlayerList.Clear();
         PlayerList.Add(Player0);
         PlayerList.Add(Player1);
-        // Odd BattleID gives two racers, even gives four; BattleNum is the last valid index, not
-        // the count.
+        // Odd BattleID gives two racers, even gives four.
         if (ChampionshipCtrl.BattleID % 2 == 1)//亂數2P
         {
-            BattleNum = 1;
+            LastRacerIndex = 1;
             GroupX.AddRange(new int[] { 150, -150 });
             PlayerArray[2].gameObject.SetActive(false);
             PlayerArray[3].gameObject.SetActive(false);
@@ -374,7 +373,7 @@ public class BattleData : MonoBehaviour
         {
             PlayerList.Add(Player2);
             PlayerList.Add(Player3);
-            BattleNum = 3;
+            LastRacerIndex = 3;
             GroupX.AddRange(new int[] { 270, 90, -90, -270 });
             PlayerArray[2].gameObject.SetActive(true);
             PlayerArray[3].gameObject.SetActive(true);
@@ -383,8 +382,8 @@ public class BattleData : MonoBehaviour
     }
     public void CheckGroup(bool _move = true)
     {
-        // Loop bound is inclusive, so BattleNum must stay at PlayerList.Count minus 1.
-        for (int i = 0; i <= BattleNum; i++)
+        // Loop bound is inclusive, so LastRacerIndex must stay at PlayerList.Count minus 1.
+        for (int i = 0; i <= LastRacerIndex; i++)
         {
             // Scores times 10 minus list index give a unique key per racer, e.g. scores 5 and 5
             // become 50 and 49, so the lower index ranks first. The index is the current list
@@ -393,7 +392,7 @@ public class BattleData : MonoBehaviour
             PlayerList[i].RankScore = PlayerList[i].Score * 10 - i;//相當於同分下id小的優先
         }
         PlayerList.Sort((BattlePlayer x, BattlePlayer y) => { return y.RankScore.CompareTo(x.RankScore); });
-        for (int i = 0; i <= BattleNum; i++)
+        for (int i = 0; i <= LastRacerIndex; i++)
         {
             PlayerList[i].PlayerTran.DOKill();
             if (!_move) DateSetting.SetLocalPositionX(PlayerList[i].PlayerTran, GroupX[i]);

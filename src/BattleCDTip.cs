@@ -110,7 +110,7 @@ public class BattleCDTip : SceneCtrl
     {
         if (ChampionshipCtrl.Gold < 100)
         {
-            ShopCtrl.T0C1S = "ChampionshipChallenge_coinshop";
+            ShopCtrl.ShopSource = "ChampionshipChallenge_coinshop";
             SceneManager.instance.OpenScene(SceneManager.SceneName.GoldTip);
         }
         else

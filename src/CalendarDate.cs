@@ -57,13 +57,13 @@ public class CalendarDate : MonoBehaviour
         else CG.alpha = 1;
         // The key joins year, two-digit month and two-digit day. A value of 0 means no medal; value
         // n uses SpMedalIcon[n - 1], and 3 also gets the effect material.
-        int MDX = PlayerPrefs.GetInt("Medal" + DailyChallengeCtrl.CalendarYear + DailyChallengeCtrl.CalendarMonth.ToString("00") + Day.ToString("00"));
-        if (MDX > 0)
+        int medal = PlayerPrefs.GetInt("Medal" + DailyChallengeCtrl.CalendarYear + DailyChallengeCtrl.CalendarMonth.ToString("00") + Day.ToString("00"));
+        if (medal > 0)
         {
             Icon.enabled = true;
-            Icon.sprite = DailyChallengeCtrl.instance.SpMedalIcon[MDX - 1];
+            Icon.sprite = DailyChallengeCtrl.instance.SpMedalIcon[medal - 1];
             Icon.SetNativeSize();
-            if (MDX == 3) Icon.material = DailyChallengeCtrl.instance.MedalEFMaterial;
+            if (medal == 3) Icon.material = DailyChallengeCtrl.instance.MedalEFMaterial;
             else Icon.material = null;
             ShowText.text = string.Empty;
         }

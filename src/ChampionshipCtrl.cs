@@ -444,7 +444,7 @@ public class ChampionshipCtrl : SceneCtrl
     public GameObject BoardChallenge;
 
 
-    string LsName;
+    string PendingName;
 
     public GameObject FreeBtn;
 
@@ -458,8 +458,8 @@ public class ChampionshipCtrl : SceneCtrl
         BoardChallenge.SetActive(false);
         if (string.IsNullOrEmpty(Name))
         {
-            LsName = DataManager.GetRandomName();
-            InputF.text = LsName;
+            PendingName = DataManager.GetRandomName();
+            InputF.text = PendingName;
             BoardSet.SetActive(true);
         }
         else
@@ -547,17 +547,17 @@ public class ChampionshipCtrl : SceneCtrl
 
     public void EditorName(string _name)
     {
-        LsName = _name;
+        PendingName = _name;
     }
 
     public void FinishEditor()
     {
         // An empty name is ignored, keeping the set board open.
-        if (string.IsNullOrEmpty(LsName))
+        if (string.IsNullOrEmpty(PendingName))
         {
             return;
         }
-        Name = LsName;
+        Name = PendingName;
         BoardSet.SetActive(false);
         BoardChallenge.SetActive(true);
     }
@@ -627,8 +627,8 @@ public class ChampionshipCtrl : SceneCtrl
         RollTran.DOKill(false);
         RollTran.localScale = Vector3.one * 0.6f;
         RollTran.DOScale(Vector3.one * 0.7f, 0.5f).SetEase(Ease.OutBack);
-        LsName = DataManager.GetRandomName();
-        InputF.text = LsName;
+        PendingName = DataManager.GetRandomName();
+        InputF.text = PendingName;
     }
 
 

@@ -1449,7 +1449,7 @@ public class GameCtrl : SceneCtrl
         SceneManager.instance.OpenScene(SceneManager.SceneName.Shop);
 
         LORMEMEX.Event("home_shop");
-        ShopCtrl.T0C1S = "shop";
+        ShopCtrl.ShopSource = "shop";
     }
 
     public void OpenMenu()
@@ -1534,7 +1534,7 @@ public class GameCtrl : SceneCtrl
         {
             ShopCtrl.TargetPage = 2;
             SceneManager.instance.OpenScene(SceneManager.SceneName.Shop);
-            ShopCtrl.T0C1S = "shopchange";
+            ShopCtrl.ShopSource = "shopchange";
             return;
         }
         GameManager.ChangeCardsNum--;
@@ -2039,7 +2039,7 @@ public class GameCtrl : SceneCtrl
 
         if (ChampionshipCtrl.PropNum <= 0)
         {
-            ShopCtrl.T0C1S = "shopmagic";
+            ShopCtrl.ShopSource = "shopmagic";
             ShopCtrl.TargetPage = 2;
             SceneManager.instance.OpenScene(SceneManager.SceneName.Shop);
             return;

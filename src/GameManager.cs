@@ -263,7 +263,7 @@ public class GameManager : MonoBehaviour
     /// Name of the current game mode, in order of priority: championship, then daily challenge,
     /// then new game (GameTypeID 0), else activity game.
     /// </summary>
-    public static string HolaM
+    public static string GameModeName
     {
         get
         {

@@ -19,7 +19,7 @@ public class GoldShopCtrl : SceneCtrl
         // If the shop screen is still open beneath, only its timer is reset; otherwise the
         // shop-source tag is cleared.
         if(!SceneManager.SceneList.Contains(SceneManager.SceneName.Shop))
-            ShopCtrl.T0C1S = "";
+            ShopCtrl.ShopSource = "";
         else
             ShopCtrl.EnterTime = 0;
     }

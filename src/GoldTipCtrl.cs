@@ -24,21 +24,21 @@ public class GoldTipCtrl : SceneCtrl
 
         // A non-empty source tag is rewritten to its coin-shop variant; checks run in order, so
         // championship battle wins over daily challenge.
-        if (!String.IsNullOrEmpty(ShopCtrl.T0C1S))
+        if (!String.IsNullOrEmpty(ShopCtrl.ShopSource))
         {
-            if(ShopCtrl.T0C1S == "Championship_itemshop")
-                ShopCtrl.T0C1S = "Championship_coinshop";
+            if(ShopCtrl.ShopSource == "Championship_itemshop")
+                ShopCtrl.ShopSource = "Championship_coinshop";
             else if (ChampionshipCtrl.Bo_Battle)
-                ShopCtrl.T0C1S = "Championshipgame_coinshop";
+                ShopCtrl.ShopSource = "Championshipgame_coinshop";
             else if (DailyChallengeCtrl.Bo_Daily)
-                ShopCtrl.T0C1S = "Daily_challenge_coinshop";
+                ShopCtrl.ShopSource = "Daily_challenge_coinshop";
             else if (GameCtrl.GameTypeID == 0)
-                ShopCtrl.T0C1S = "New_game_coinshop";
+                ShopCtrl.ShopSource = "New_game_coinshop";
             else
-                ShopCtrl.T0C1S = "Activity_game_coinshop";
+                ShopCtrl.ShopSource = "Activity_game_coinshop";
         }
         else if (ThemeTip)
-            ShopCtrl.T0C1S = "Theme_shop";
+            ShopCtrl.ShopSource = "Theme_shop";
 
         SceneManager.instance.CloseScene(SceneManager.SceneName.GoldTip);
 

@@ -45,11 +45,11 @@ public class MedalEffect : MonoBehaviour
                 // Bends the heading 20% toward the target each frame, in XY only.
                 direction.x += (targetdirection.x - direction.x) * 0.2f;
                 direction.y += (targetdirection.y - direction.y) * 0.2f;
-                float _i = particles[i].velocity.magnitude;
+                float speed = particles[i].velocity.magnitude;
                 // Speed grows 20% per frame and is capped at 12; from 5 it goes 6, 7.2, 8.64…
-                _i *= 1.2f;
+                speed *= 1.2f;
 
-                particles[i].velocity = direction.normalized * Mathf.Min(12, _i);
+                particles[i].velocity = direction.normalized * Mathf.Min(12, speed);
             }
         }
         ps.SetParticles(particles, count);//更新设置粒子系统中的粒子  

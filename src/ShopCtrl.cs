@@ -11,7 +11,7 @@ public class ShopCtrl : SceneCtrl
     //商店
 
     public static ShopCtrl instance = null;
-    public static string T0C1S;
+    public static string ShopSource;
     public Text[] ShowChanceText;
     public GameObject Arrow;
     public GameObject watchAdGo;
@@ -143,7 +143,7 @@ public class ShopCtrl : SceneCtrl
             // Each pack costs 50 gold per item: 1 for 50, 5 for 250, 10 for 450 with a discount.
             if (ChampionshipCtrl.Gold < 50)
             {
-                HolaReport(50);
+                ReportGoldShortage(50);
                 SceneManager.instance.OpenScene(SceneManager.SceneName.GoldTip);
                 return;
             }
@@ -164,7 +164,7 @@ public class ShopCtrl : SceneCtrl
         // below zero here.
         if (ChampionshipCtrl.Gold < 250)
         {
-            HolaReport(250);
+            ReportGoldShortage(250);
             SceneManager.instance.OpenScene(SceneManager.SceneName.GoldTip);
             return;
         }
@@ -181,7 +181,7 @@ public class ShopCtrl : SceneCtrl
     {
         if (ChampionshipCtrl.Gold < 450)
         {
-            HolaReport(450);
+            ReportGoldShortage(450);
             SceneManager.instance.OpenScene(SceneManager.SceneName.GoldTip);
             return;
         }
@@ -220,7 +220,7 @@ public class ShopCtrl : SceneCtrl
         {
             if (ChampionshipCtrl.Gold < 50)
             {
-                HolaReport(50);
+                ReportGoldShortage(50);
                 SceneManager.instance.OpenScene(SceneManager.SceneName.GoldTip);
                 return;
             }
@@ -236,7 +236,7 @@ public class ShopCtrl : SceneCtrl
     {
         if (ChampionshipCtrl.Gold < 250)
         {
-            HolaReport(250);
+            ReportGoldShortage(250);
             SceneManager.instance.OpenScene(SceneManager.SceneName.GoldTip);
             return;
         }
@@ -250,7 +250,7 @@ public class ShopCtrl : SceneCtrl
     {
         if (ChampionshipCtrl.Gold < 450)
         {
-            HolaReport(450);
+            ReportGoldShortage(450);
             SceneManager.instance.OpenScene(SceneManager.SceneName.GoldTip);
             return;
         }
@@ -461,7 +461,7 @@ public class ShopCtrl : SceneCtrl
     void OnDisable()
     {
         // Clears the static string on close and asks the game to recheck hints after shopping.
-        T0C1S = string.Empty;
+        ShopSource = string.Empty;
         GameCtrl.instance.CheckTip();
     }
     public void CheckDailyReward()
@@ -574,7 +574,7 @@ public class ShopCtrl : SceneCtrl
         BtnsImg[3].enabled = !ison;
         TogglePages[3].SetActive(ison);
     }
-    private void HolaReport(int needGold)
+    private void ReportGoldShortage(int needGold)
     {
         if (ChampionshipCtrl.Gold >= needGold)
             return;

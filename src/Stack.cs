@@ -372,26 +372,26 @@ public class Stack : MonoBehaviour, ICanvasRaycastFilter {
     public void CheckOffset()
     {
         //得到正面牌位置
-        int _firstRightIndex = -1;
+        int _firstObverseIndex = -1;
         for (int i = 0; i < CardsList.Count; i++)
         {
             if (CardsList[i].Side == Cards.SideType.reverse)
                 continue;
             else
             {
-                _firstRightIndex = i;
+                _firstObverseIndex = i;
                 break;
             }
         }
 
         //重算正面牌位移量
-        OffsetObverse = Mathf.Max(-0.55f, (CardLimitY - (transform.position.y + _firstRightIndex * OffsetResverse)) / (CardsList.Count - _firstRightIndex));
+        OffsetObverse = Mathf.Max(-0.55f, (CardLimitY - (transform.position.y + _firstObverseIndex * OffsetResverse)) / (CardsList.Count - _firstObverseIndex));
 
         for (int i = 0; i < CardsList.Count; i++)
         {
             if (CardsList[i].Side == Cards.SideType.obverse)
             {
-                float _targetY = transform.position.y + OffsetResverse * (_firstRightIndex) + OffsetObverse * (i - _firstRightIndex);
+                float _targetY = transform.position.y + OffsetResverse * (_firstObverseIndex) + OffsetObverse * (i - _firstObverseIndex);
                 // Tweens only cards off by at least 0.01 units, so settled cards are left alone.
                 if (Mathf.Abs(CardsList[i].transform.position.y - _targetY) * 100 >= 1)
                     CardsList[i].transform.DOMoveY(_targetY, 0.1f);

@@ -186,7 +186,6 @@ public class BattleData : MonoBehaviour
         Player2.Set(ChampionshipCtrl.PlayerData.Op2Score, PlayerArray[2], RankImg[2]);
         Player3.Set(ChampionshipCtrl.PlayerData.Op3Score, PlayerArray[3], RankImg[3]);
     }
-    static System.Comparison<BattlePlayer> fu;
     /// <summary>
     /// Battle objects are created in Awake, which runs before OnEnable, so Init can use them.
     /// </summary>

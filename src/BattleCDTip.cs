@@ -11,8 +11,6 @@ public class BattleCDTip : SceneCtrl
     public GameObject goldGo;
     public static int _advchance;
     public PlayerData ShowData;
-    private static System.Action gr;
-    private static System.Action gs;
     public static int AdvChance
     {
         get
@@ -26,8 +24,7 @@ public class BattleCDTip : SceneCtrl
     }
     void OnEnable()
     {
-        int max = 3;
-        AdvChance = max - PlayerPrefs.GetInt("Count_GAME_cham");
+        AdvChance = 3 - PlayerPrefs.GetInt("Count_GAME_cham");
         ShowChanceText.text = "x" + Mathf.Max(0, AdvChance);
         switch (ChampionshipCtrl.BattleID)
         {
@@ -56,7 +53,7 @@ public class BattleCDTip : SceneCtrl
         go2.SetActive(false);
         go3.SetActive(false);
         watchAdGo.SetActive(false);
-        goldGo.gameObject.transform.localPosition = new Vector3(Vector3.one.x, Vector3.one.y - 100, Vector3.one.z);
+        goldGo.transform.localPosition = new Vector3(Vector3.one.x, Vector3.one.y - 100, Vector3.one.z);
     }
 
     public void Close()

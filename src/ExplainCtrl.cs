@@ -78,8 +78,6 @@ public class ExplainCtrl : SceneCtrl
 
     int currentpage;
 
-    static Action hi;
-
     void OnEnable()
     {
          

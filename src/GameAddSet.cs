@@ -133,7 +133,6 @@ public class GameAddSet : MonoBehaviour
                     // A value of 0 marks ownership in these keys. Every theme from 2 to ThemeCount
                     // becomes owned, but front and back keys only for 2 to 4.
                     PlayerPrefs.SetInt("UnlockAllTheme", 0);
-                    int oldownTheme = ThemeCtrl.OwnThemeCount;//记录之前拥有的主题数量
                     for (int i = 2; i <= ThemeCtrl.ThemeCount; i++)
                     {
                         PlayerPrefs.SetInt("OwnTheme" + i, 0);

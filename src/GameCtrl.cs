@@ -1656,14 +1656,13 @@ public class GameCtrl : SceneCtrl
             {
                 continue;
             }
-            Cards _c = BaseStack[_i].GetLastCard();
             // A column whose cards are all face up with a King at the bottom is skipped, since
             // moving it would gain nothing.
             if (BaseStack[_i].IfClear() && BaseStack[_i].CardsList[0].Point == 13)
             {
                 continue;
             }
-            _c = BaseStack[_i].GetFirstOpenCard();
+            Cards _c = BaseStack[_i].GetFirstOpenCard();
             for (int j = 0; j < 7; j++)
             {
                 if (_c.CheckFit(BaseStack[j]))

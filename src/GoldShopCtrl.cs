@@ -7,7 +7,7 @@ using System;
 public class GoldShopCtrl : SceneCtrl   
 {       
     /// <summary>
-    /// Shadows the static ShopCtrl.EnterTime; this field is set but the shown code never reads it.
+    /// Shadows the static ShopCtrl.EnterTime; set on enable and never read.
     /// </summary>
     int EnterTime;
     void OnEnable()
@@ -38,7 +38,7 @@ public class GoldShopCtrl : SceneCtrl
         param.product.description = "3元250金币";
         // Gold is granted only in the reward callback, never at purchase start; the no-reward
         // callback does nothing.
-        param.cbi.Add(VELMENEX.DevKit.EventType.发放奖励, new System.Action(() =>
+        param.cbi.Add(VELMENEX.DevKit.EventType.发放奖励, () =>
         {
             LORMEMEX.Event("gold_250");
             // Adds gold before opening the tip so the tip shows with the new balance already in
@@ -47,10 +47,10 @@ public class GoldShopCtrl : SceneCtrl
            
             SceneManager.instance.OpenScene(SceneManager.SceneName.Tip);
             TipCtrl.instance.Set("恭喜获得250金币");
-        }));
-        param.cbi.Add(VELMENEX.DevKit.EventType.不发奖励, new System.Action(() =>
+        });
+        param.cbi.Add(VELMENEX.DevKit.EventType.不发奖励, () =>
         {
-        }));
+        });
         TJIap.Purchase(param);
     }
 
@@ -61,16 +61,16 @@ public class GoldShopCtrl : SceneCtrl
         param.product.price = 6;
         param.product.description = "6元500金币";
 
-        param.cbi.Add(VELMENEX.DevKit.EventType.发放奖励, new System.Action(() => {
+        param.cbi.Add(VELMENEX.DevKit.EventType.发放奖励, () => {
             LORMEMEX.Event("gold_500");
             ChampionshipCtrl.Gold += 500;
 
             SceneManager.instance.OpenScene(SceneManager.SceneName.Tip);
             TipCtrl.instance.Set("恭喜获得500金币");
-        }));
-        param.cbi.Add(VELMENEX.DevKit.EventType.不发奖励, new System.Action(() =>
+        });
+        param.cbi.Add(VELMENEX.DevKit.EventType.不发奖励, () =>
         {
-        }));
+        });
         TJIap.Purchase(param);
     }
 
@@ -80,17 +80,17 @@ public class GoldShopCtrl : SceneCtrl
         param.product.name = "1000金币";
         param.product.price = 8;
         param.product.description = "8元1000金币";
-        param.cbi.Add(VELMENEX.DevKit.EventType.发放奖励, new System.Action(() =>
+        param.cbi.Add(VELMENEX.DevKit.EventType.发放奖励, () =>
         {
             LORMEMEX.Event("gold_1000");
             ChampionshipCtrl.Gold += 1000;
 
             SceneManager.instance.OpenScene(SceneManager.SceneName.Tip);
             TipCtrl.instance.Set("恭喜获得1000金币");
-        }));
-        param.cbi.Add(VELMENEX.DevKit.EventType.不发奖励, new System.Action(() =>
+        });
+        param.cbi.Add(VELMENEX.DevKit.EventType.不发奖励, () =>
         {
-        }));
+        });
         TJIap.Purchase(param);
     }
 }  

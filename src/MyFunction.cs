@@ -11,7 +11,6 @@ public class MyFunction
     public static float Angle180(Vector3 direction)
     {
         direction.z = 0;
-        Vector3.Angle(direction, Vector3.right);
         if (direction.y >= 0)
         {
             return Vector3.Angle(direction, Vector3.right);
@@ -27,7 +26,6 @@ public class MyFunction
     public static float Angle360(Vector3 direction)
     {
         direction.z = 0;
-        Vector3.Angle(direction, Vector3.right);
         if (direction.y >= 0)
         {
             return Vector3.Angle(direction, Vector3.right);

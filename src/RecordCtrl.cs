@@ -73,7 +73,7 @@ public class RecordCtrl : SceneCtrl
         for (int i = 0; i < 7; i++)
         {
             RecordText[i].text = PlayerPrefs.GetInt("Record" + draw + i, 0).ToString();
-            DateText[i].text = (PlayerPrefs.GetString("RecordTime" + draw + i, "")).ToString();
+            DateText[i].text = PlayerPrefs.GetString("RecordTime" + draw + i, "");
 
             // A stored zero means an empty slot, shown as dashes.
             if (RecordText[i].text == "0")

@@ -259,7 +259,6 @@ public class Stack : MonoBehaviour, ICanvasRaycastFilter {
     public void GetCard(Cards _card)
     {
         int _index = CardsList.IndexOf(_card);//加牌位置
-        int tmp = CardsList.Count;//无位移：加牌前stack中的牌数
         // Must run before the card is reparented, or a card still moving with its parent cannot be
         // found in Caches.
         _card.CheckMove();//检查parent卡牌是否在移动---防止收牌到Caches时找不到牌

@@ -133,7 +133,7 @@ public class StatisticsCtrl : SceneCtrl
 			return;
 		#region 记录游戏局数
 		// A loss adds to the overview total (0) and to the current draw bucket but records no
-		// time, moves or score. A win, as written, does not add to TotalGames.
+		// time, moves or score. A win does not add to TotalGames.
 		if(!_success)
 		{
 			PlayerPrefs.SetInt("TotalGames0", PlayerPrefs.GetInt("TotalGames0", 0) + 1);

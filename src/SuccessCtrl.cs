@@ -55,7 +55,7 @@ public class SuccessCtrl : SceneCtrl
 			//记录游戏数据
 			StatisticsCtrl.ReFresh(true, (int)GameCtrl.GameTime, GameCtrl.Step, GameCtrl.Score);
 			//检查是否创建纪录
-			RecordCtrl.CheckRecord((GameCtrl.Score));
+			RecordCtrl.CheckRecord(GameCtrl.Score);
 
 		}
         #region 统计Level
@@ -169,7 +169,6 @@ public class SuccessCtrl : SceneCtrl
 			DailyChallengeCtrl.bo_getMedal = true;
 			SceneManager.instance.OpenScene(SceneManager.SceneName.DailyChallenge);
 		}
-		int tTime = MyFunction.ConvertDateTimeInt(DateTime.Now);
 	}
 	/// <summary>
 	/// 双倍奖励

@@ -202,7 +202,6 @@ public class ThemeCtrl : SceneCtrl
         param.product.description = "30元解锁所有主题";
 		param.cbi.Add(EventType.发放奖励, delegate {
             PlayerPrefs.SetInt("UnlockAllTheme", 0);
-            int count = OwnThemeCount;
             // Faces and backs 2..4 are unlocked too, since 12 themes map to four of each.
             for (int i = 2; i <= ThemeCount; i++)
             {

@@ -415,7 +415,7 @@ public class ChampionshipCtrl : SceneCtrl
 
 
     /// <summary>
-    /// Fades in, then hides scene 0 behind it; CloseScene restores scene 0's alpha.
+    /// Fades in, then hides the game screen behind it; CloseScene restores its alpha.
     /// </summary>
     public override void OpenScene()
     {
@@ -428,13 +428,13 @@ public class ChampionshipCtrl : SceneCtrl
         gameObject.SetActive(true);
         CG.DOFade(1, 0.2f).SetUpdate(true).SetEase(Ease.Linear).OnComplete(() =>
         {
-            SceneManager.instance.Scenes[0].CG.alpha = 0;
+            SceneManager.instance.Scenes[(int)SceneManager.SceneName.Game].CG.alpha = 0;
         });
     }
 
     public override void CloseScene()
     {
-        SceneManager.instance.Scenes[0].CG.alpha = 1;
+        SceneManager.instance.Scenes[(int)SceneManager.SceneName.Game].CG.alpha = 1;
         gameObject.SetActive(false);
     }
 

@@ -123,13 +123,13 @@ public class DailyChallengeCtrl : SceneCtrl
         gameObject.SetActive(true);
         CG.DOFade(1, 0.2f).SetUpdate(true).SetEase(Ease.Linear).OnComplete(() =>
         {
-            SceneManager.instance.Scenes[0].CG.alpha = 0;
+            SceneManager.instance.Scenes[(int)SceneManager.SceneName.Game].CG.alpha = 0;
         });
     }
 
     public override void CloseScene()
     {
-        SceneManager.instance.Scenes[0].CG.alpha = 1;
+        SceneManager.instance.Scenes[(int)SceneManager.SceneName.Game].CG.alpha = 1;
         gameObject.SetActive(false);
     }
 

@@ -144,18 +144,17 @@ public class GameAddSet : MonoBehaviour
 
                     }
                     // Turning the open theme screen off and on re-runs its enable logic so the new
-                    // ownership shows. Indexes 14 and 15 must match the Theme and DefineTheme
-                    // entries in Scenes.
+                    // ownership shows.
                     if (SceneManager.SceneList.Contains(SceneManager.SceneName.Theme))
                     {
-                        SceneManager.instance.Scenes[14].gameObject.SetActive(false);
-                        SceneManager.instance.Scenes[14].gameObject.SetActive(true);
+                        SceneManager.instance.Scenes[(int)SceneManager.SceneName.Theme].gameObject.SetActive(false);
+                        SceneManager.instance.Scenes[(int)SceneManager.SceneName.Theme].gameObject.SetActive(true);
 
                     }
                     else if (SceneManager.SceneList.Contains(SceneManager.SceneName.DefineTheme))
                     {
-                        SceneManager.instance.Scenes[15].gameObject.SetActive(false);
-                        SceneManager.instance.Scenes[15].gameObject.SetActive(true);
+                        SceneManager.instance.Scenes[(int)SceneManager.SceneName.DefineTheme].gameObject.SetActive(false);
+                        SceneManager.instance.Scenes[(int)SceneManager.SceneName.DefineTheme].gameObject.SetActive(true);
                     }
                     LORMEMEX.Event("Unclock");
                 }

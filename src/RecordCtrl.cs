@@ -21,8 +21,8 @@ public class RecordCtrl : SceneCtrl
         this.gameObject.SetActive(true);  
         CG.DOFade(1, 0.2f).SetUpdate(true).SetEase(Ease.Linear).OnComplete(delegate
         {
-            // Hides screen 3 after this one fully shows, so it does not show through.
-            SceneManager.instance.Scenes[3].CG.alpha = 0;
+            // Hides the Set screen after this one fully shows, so it does not show through.
+            SceneManager.instance.Scenes[(int)SceneManager.SceneName.Set].CG.alpha = 0;
         });  
 
         
@@ -30,8 +30,8 @@ public class RecordCtrl : SceneCtrl
   
     public override void CloseScene()  
     {
-        // Restores screen 3 before hiding this one.
-        SceneManager.instance.Scenes[3].CG.alpha = 1;
+        // Restores the Set screen before hiding this one.
+        SceneManager.instance.Scenes[(int)SceneManager.SceneName.Set].CG.alpha = 1;
         this.gameObject.SetActive(false); 
     }
 

@@ -222,18 +222,18 @@ public class SetCtrl : SceneCtrl
         CG.alpha = 0;
         gameObject.SetActive(true);
         // SetUpdate(true) runs the fade on unscaled time so it still plays while the game is
-        // paused. Scene 0 is hidden only after the fade ends, so nothing shows through during the
-        // fade.
+        // paused. The game screen is hidden only after the fade ends, so nothing shows through
+        // during the fade.
         CG.DOFade(1, 0.2f).SetUpdate(true).SetEase(Ease.Linear).OnComplete(delegate()
         {
-            SceneManager.instance.Scenes[0].CG.alpha = 0;
+            SceneManager.instance.Scenes[(int)SceneManager.SceneName.Game].CG.alpha = 0;
         });
     }
 
     public override void CloseScene()
     {
-        // Shows scene 0 again before hiding this screen, undoing the alpha set in OpenScene.
-        SceneManager.instance.Scenes[0].CG.alpha = 1;
+        // Shows the game screen again before hiding this screen, undoing the alpha set in OpenScene.
+        SceneManager.instance.Scenes[(int)SceneManager.SceneName.Game].CG.alpha = 1;
         gameObject.SetActive(false);
     }
     /// <summary>

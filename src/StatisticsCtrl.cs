@@ -105,15 +105,15 @@ public class StatisticsCtrl : SceneCtrl
 		CG.alpha = 0;
 		gameObject.SetActive(true);
 		CG.DOFade(1, 0.2f).SetUpdate(true).SetEase(Ease.Linear).OnComplete(delegate {
-			// Scene 3 is hidden only after the fade finishes, so nothing flashes through while
+			// The Set screen is hidden only after the fade finishes, so nothing flashes through while
 			// this screen fades in.
-			SceneManager.instance.Scenes[3].CG.alpha = 0;
+			SceneManager.instance.Scenes[(int)SceneManager.SceneName.Set].CG.alpha = 0;
 		});
 	}
 	public override void CloseScene()
 	{
 		// Restores the alpha cleared in OpenScene before this screen goes away.
-		SceneManager.instance.Scenes[3].CG.alpha = 1;
+		SceneManager.instance.Scenes[(int)SceneManager.SceneName.Set].CG.alpha = 1;
 		gameObject.SetActive(false);
 	}
 	#endregion

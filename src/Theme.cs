@@ -157,7 +157,7 @@ public class Theme : MonoBehaviour
                     LORMEMEX.Event("customize");
                     ThemeCtrl.CurrentThemeID = ID;
                     BeChosen();
-                    SceneManager.instance.Scenes[14].gameObject.SetActive(false);
+                    SceneManager.instance.Scenes[(int)SceneManager.SceneName.Theme].gameObject.SetActive(false);
                     SceneManager.instance.CloseScene(SceneManager.SceneName.Theme);
                     SceneManager.instance.OpenScene(SceneManager.SceneName.DefineTheme);
                 }

@@ -57,7 +57,7 @@ public class CalendarDate : MonoBehaviour
         else CG.alpha = 1;
         // The key joins year, two-digit month and two-digit day. A value of 0 means no medal; value
         // n uses SpMedalIcon[n - 1], and 3 also gets the effect material.
-        int medal = PlayerPrefs.GetInt("Medal" + DailyChallengeCtrl.CalendarYear + DailyChallengeCtrl.CalendarMonth.ToString("00") + Day.ToString("00"));
+        int medal = PlayerPrefs.GetInt("Medal" + DailyChallengeCtrl.DateKey(DailyChallengeCtrl.CalendarYear, DailyChallengeCtrl.CalendarMonth, Day));
         if (medal > 0)
         {
             Icon.enabled = true;

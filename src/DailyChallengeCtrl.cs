@@ -146,7 +146,7 @@ public class DailyChallengeCtrl : SceneCtrl
         StartCoroutine(MyFunction.DelayDo(() =>
         {
             DateTime dt = System.DateTime.Now;
-            if (!Bo_Daily && Bo_LastMonth && ChooseDay == dt.Day && PlayerPrefs.GetInt("Medal" + dt.Year + dt.Month.ToString("00") + dt.Day.ToString("00"), 0) < 3)
+            if (!Bo_Daily && Bo_LastMonth && ChooseDay == dt.Day && PlayerPrefs.GetInt("Medal" + DateKey(dt.Year, dt.Month, dt.Day), 0) < 3)
             {
                 SceneManager.instance.OpenScene(SceneManager.SceneName.DailyTip);
             }
@@ -180,43 +180,51 @@ public class DailyChallengeCtrl : SceneCtrl
         }
     }
 
+    /// <summary>
+    /// The date part of the medal keys: year, two-digit month and two-digit day, so each date has
+    /// its own key.
+    /// </summary>
+    public static string DateKey(int year, int month, int day)
+    {
+        return year + month.ToString("00") + day.ToString("00");
+    }
 
     public static int MedalCount
     {
         // Reads use the calendar date and writes use the challenge date, so awarding medals
         // doesn't depend on the day shown.
-        get { return PlayerPrefs.GetInt("Medal" + CalendarYear + CalendarMonth.ToString("00") + ChooseDay.ToString("00"), 0); }
+        get { return PlayerPrefs.GetInt("Medal" + DateKey(CalendarYear, CalendarMonth, ChooseDay), 0); }
         set
         {
-            PlayerPrefs.SetInt("Medal" + ChallengeYear + ChallengeMonth.ToString("00") + ChallengeDay.ToString("00"), value);
+            PlayerPrefs.SetInt("Medal" + DateKey(ChallengeYear, ChallengeMonth, ChallengeDay), value);
         }
     }
 
 
     public static bool Medal1
     {
-        get { return PlayerPrefs.HasKey("Medal1" + CalendarYear + CalendarMonth.ToString("00") + ChooseDay.ToString("00")); }
+        get { return PlayerPrefs.HasKey("Medal1" + DateKey(CalendarYear, CalendarMonth, ChooseDay)); }
         set
         {
-            PlayerPrefs.SetInt("Medal1" + ChallengeYear + ChallengeMonth.ToString("00") + ChallengeDay.ToString("00"), 1);
+            PlayerPrefs.SetInt("Medal1" + DateKey(ChallengeYear, ChallengeMonth, ChallengeDay), 1);
         }
     }
 
     public static bool Medal2
     {
-        get { return PlayerPrefs.HasKey("Medal2" + CalendarYear + CalendarMonth.ToString("00") + ChooseDay.ToString("00")); }
+        get { return PlayerPrefs.HasKey("Medal2" + DateKey(CalendarYear, CalendarMonth, ChooseDay)); }
         set
         {
-            PlayerPrefs.SetInt("Medal2" + ChallengeYear + ChallengeMonth.ToString("00") + ChallengeDay.ToString("00"), 1);
+            PlayerPrefs.SetInt("Medal2" + DateKey(ChallengeYear, ChallengeMonth, ChallengeDay), 1);
         }
     }
 
     public static bool Medal3
     {
-        get { return PlayerPrefs.HasKey("Medal3" + CalendarYear + CalendarMonth.ToString("00") + ChooseDay.ToString("00")); }
+        get { return PlayerPrefs.HasKey("Medal3" + DateKey(CalendarYear, CalendarMonth, ChooseDay)); }
         set
         {
-            PlayerPrefs.SetInt("Medal3" + ChallengeYear + ChallengeMonth.ToString("00") + ChallengeDay.ToString("00"), 1);
+            PlayerPrefs.SetInt("Medal3" + DateKey(ChallengeYear, ChallengeMonth, ChallengeDay), 1);
         }
     }
 

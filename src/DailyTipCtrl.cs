@@ -22,13 +22,13 @@ public class DailyTipCtrl : SceneCtrl
     void OnEnable()
     {
         DateTime dt = DateTime.Now;
-        if (!PlayerPrefs.HasKey("Medal1" + dt.Year + dt.Month.ToString("00") + dt.Day.ToString("00")))
+        if (!PlayerPrefs.HasKey("Medal1" + DailyChallengeCtrl.DateKey(dt.Year, dt.Month, dt.Day)))
         {
             ChallengeID = 1;
             Content.text = "完成今日挑战牌局，赢取属于你的皇冠和魔法棒！";
         }
         else
-            if (!PlayerPrefs.HasKey("Medal2" + dt.Year + dt.Month.ToString("00") + dt.Day.ToString("00")))
+            if (!PlayerPrefs.HasKey("Medal2" + DailyChallengeCtrl.DateKey(dt.Year, dt.Month, dt.Day)))
         {
             ChallengeID = 2;
             Content.text = "完成每日挑战2（无提示），赢取属于你的皇冠和魔法棒！";

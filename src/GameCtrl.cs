@@ -1161,7 +1161,7 @@ public class GameCtrl : SceneCtrl
             RedTip[0].SetActive(false);
         }
 
-        if (PlayerPrefs.GetInt("Medal" + dt.Year + dt.Month.ToString("00") + dt.Day.ToString("00"), 0) < 3)
+        if (PlayerPrefs.GetInt("Medal" + DailyChallengeCtrl.DateKey(dt.Year, dt.Month, dt.Day), 0) < 3)
         {
             RedTip[1].SetActive(false);
         }

@@ -334,7 +334,7 @@ public class GameManager : MonoBehaviour
         // battle is on, and fewer than 3 medals were earned today. The Game screen must also be on
         // top.
         if (!GameCtrl.bo_Dealing && GameCtrl.instance.CacheStack.CardsList.Count <= 0 && !GameCtrl.Bo_ShowPass
-            && !ChampionshipCtrl.Bo_Battle && PlayerPrefs.GetInt("Medal" + DateTime.Now.Year + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00"), 0) < 3)
+            && !ChampionshipCtrl.Bo_Battle && PlayerPrefs.GetInt("Medal" + DailyChallengeCtrl.DateKey(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day), 0) < 3)
         {
             if (SceneManager.CurrentScene == SceneManager.SceneName.Game)
             {

@@ -34,7 +34,7 @@ public class MenuCtrl : SceneCtrl
         
         DateTime t = DateTime.Now;
         // The key joins year, two-digit month and two-digit day, so each date has its own key.
-        if (PlayerPrefs.GetInt("Medal" + t.Year + t.Month.ToString("00") + t.Day.ToString("00"), 0) < 3 )
+        if (PlayerPrefs.GetInt("Medal" + DailyChallengeCtrl.DateKey(t.Year, t.Month, t.Day), 0) < 3 )
         {
             DailyTip.SetActive(true);
         }

@@ -71,7 +71,7 @@ public class SuccessCtrl : SceneCtrl
 			LORMEMEX.Event("finish_Daily_challenge" + DailyChallengeCtrl.ChallengeID);
 			// Medals are counted per calendar day; MedalTotalCount grows only when that day
 			// reaches 3.
-			DailyChallengeCtrl.MedalCount = PlayerPrefs.GetInt("Medal" + DailyChallengeCtrl.ChallengeYear + DailyChallengeCtrl.ChallengeMonth.ToString("00") + DailyChallengeCtrl.ChallengeDay.ToString("00"), 0) + 1;
+			DailyChallengeCtrl.MedalCount = PlayerPrefs.GetInt("Medal" + DailyChallengeCtrl.DateKey(DailyChallengeCtrl.ChallengeYear, DailyChallengeCtrl.ChallengeMonth, DailyChallengeCtrl.ChallengeDay), 0) + 1;
 			if(DailyChallengeCtrl.MedalCount == 3)
 				DailyChallengeCtrl.MedalTotalCount++;
 		}

@@ -188,13 +188,6 @@ public class GameManager : MonoBehaviour
         if (SceneManager.SceneList.Contains(SceneManager.SceneName.Shop))
         {
             ShopCtrl.instance.CheckDailyReward();
-            // Seconds left as mm:ss, the same form as each tick writes.
-            DailyRewardLeftTime[0].text = TimeSpan.FromSeconds(Mathf.Max(0, 60 - GameStayTime)).ToString(@"mm\:ss");
-            DailyRewardLeftTime[1].text = TimeSpan.FromSeconds(Mathf.Max(0, 300 - GameStayTime)).ToString(@"mm\:ss");
-            DailyRewardLeftTime[2].text = TimeSpan.FromSeconds(Mathf.Max(0, 600 - GameStayTime)).ToString(@"mm\:ss");
-            DailyRewardLeftTime[3].text = TimeSpan.FromSeconds(Mathf.Max(0, 1200 - GameStayTime)).ToString(@"mm\:ss");
-            DailyRewardLeftTime[4].text = TimeSpan.FromSeconds(Mathf.Max(0, 2400 - GameStayTime)).ToString(@"mm\:ss");
-            DailyRewardLeftTime[5].text = TimeSpan.FromSeconds(Mathf.Max(0, 3600 - GameStayTime)).ToString(@"mm\:ss");
         }
 
 

@@ -46,6 +46,9 @@ public abstract class GameTest : IDisposable
         Driver.Boot();
     }
 
+    // A card as the tests write it: rank then suit, e.g. "TH".
+    protected static string Name(Cards c) => "A23456789TJQK"[c.Point - 1] + "SHCD"[(int)c.Suit - 1].ToString();
+
     protected static string Do(string line)
     {
         string error = Driver.Do(line);

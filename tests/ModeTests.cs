@@ -31,11 +31,6 @@ public class ModeTests : GameTest
         Launch();
     }
 
-    static string Name(Cards c)
-    {
-        return "A23456789TJQK"[c.Point - 1] + "SHCD"[(int)c.Suit - 1].ToString();
-    }
-
     // The dealt cards in deal order, in the deck format of the deal tables.
     static string Deck()
     {

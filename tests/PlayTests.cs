@@ -16,8 +16,6 @@ public class PlayTests : GameTest
 
     static int LastEasy => System.IO.File.ReadAllLines(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "EasyCardsGroup.txt")).Count(l => l.Length > 0) - 1;
 
-    static string Name(Cards c) => Ranks[c.Point - 1] + Suits[(int)c.Suit - 1].ToString();
-
     static string Code(string name) => "123456789TJQK"[Ranks.IndexOf(name[0])].ToString() + (Suits.IndexOf(name[1]) + 1);
 
     static Stack Pile(string id) => G.BaseStack.Concat(G.RecoveryStack).Concat(new[] { G.RefreshStack, G.RefreshStack2 }).First(s => s.StrID == id);
